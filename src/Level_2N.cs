@@ -1,0 +1,43 @@
+using UnityEngine;
+
+/// <summary>
+/// Night variant; darker clouds are set in Awake, after the generic setup that writes the default
+/// colour.
+/// </summary>
+public class Level_2N : LEVEL {
+
+	// Use this for initialization
+	void Awake () {
+		
+		this.onAWAKE_GENERIC_INITIALISATIONS();
+		
+		APP.mGamestate.mCurrentLevelName = "Level 2N";
+		
+		// In 'Night Mode', set the CloudPlanes to be 'darker'
+		LEVEL.mCloudPlanesColorOpacity = new Color( 0.03125f, 0.03125f, 0.0664f, 0.4f );
+	}
+	
+	void Start() {
+		this.onSTART_GENERIC_INITIALISATIONS();
+		
+		INITIALISE_PROPERTIES();
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	}
+	
+	private void INITIALISE_PROPERTIES() {
+		// Scene loaded when the finish screen's Continue is pressed.
+		mNextLevelName = "Prototype Finish";
+		
+		if ( LEVEL.mSun != null ) {
+			LEVEL.mSun.Rotate( new Vector3( 45f, 45f, 0f ), Space.World );
+		}
+		
+		LEVEL.mLevelWindVector		= new Vector2( 0.2f, -1f );
+		LEVEL.mInitCloudPlaneAltitudes = new float[10] {  500f,  400f,  300f,  150f,   -80f,  -150f,  -200f,  -300f,  -400f,  -500f };
+		LEVEL.mCloudPlaneAltitudeProbability = 1f;
+		
+	}
+}
