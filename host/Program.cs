@@ -53,7 +53,12 @@ public static class Program
 				}
 				Input.Hold(held);
 				int n = int.Parse(words[1]);
-				for (int i = 0; i < n && !Runtime.QuitRequested; i++) Runtime.Frame();
+				for (int i = 0; i < n && !Runtime.QuitRequested; i++)
+				{
+					Runtime.Frame();
+					// The editor's scene view draws the harness's gizmos each frame.
+					if (Application.loadedLevelName == "Navmesh") { Gizmos.Drawn.Clear(); Runtime.Broadcast("OnDrawGizmos"); }
+				}
 				Input.Hold(new Dictionary<string, float>());
 				break;
 			case "send":
@@ -93,6 +98,10 @@ public static class Program
 		foreach (Component c in go.GetComponents<Component>()) components.Add(c.GetType().Name);
 		Console.WriteLine(string.Format("{0} at {1} {2} [{3}]", Scenes.PathOf(go.transform), DU.V3STR(go.transform.position, 2),
 			go.activeInHierarchy ? "active" : "inactive", string.Join(", ", components)));
+		// The text view stands in for the renderer: what the object's line renderer and gizmos draw.
+		LineRenderer line = go.GetComponent<LineRenderer>();
+		if (line != null) Console.WriteLine("  line " + string.Join(" -> ", line.mPositions));
+		if (go.GetComponent<pathFindV01_DEV>() != null) foreach (string drawn in Gizmos.Drawn) Console.WriteLine("  " + drawn);
 	}
 
 	public static string Status()

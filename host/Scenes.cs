@@ -8,6 +8,7 @@ public static class Scenes
 	static Scenes()
 	{
 		Runtime.Scenes["Start Menu"] = () => Level();
+		PathScenes.Register();
 	}
 
 	// Builds the first scene, with settings and saves in the given folder.

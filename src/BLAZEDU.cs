@@ -15,7 +15,7 @@ public static class BLAZEDU {
 	/// Messages below DBG_MSG_MEDIUM priority are dropped, so DISABLED, VLOW, LOW and NORMAL never
 	/// reach the log.
 	/// </summary>
-	public static void MSG ( string message, string functionName, string prefix, float priority ) {		
+	public static void MSG ( string message, string functionName, string prefix = "", float priority = BLAZECNST.DBG_MSG_NORMAL ) {		
 		
 		if ( priority < BLAZECNST.DBG_MSG_MEDIUM ) {
 			return;
@@ -29,7 +29,7 @@ public static class BLAZEDU {
 	/// Draws the top outline of the sector's box at mMax.y as a closed loop: five vertices, the
 	/// last returning to the first corner.
 	/// </summary>
-	public static void DRAW_SECTOR ( PathSectorV01 sector, GameObject sectorOutlineGameObject, Color color, float width, float insetDistance ) {
+	public static void DRAW_SECTOR ( PathSectorV01 sector, GameObject sectorOutlineGameObject, Color color, float width = 0.5f, float insetDistance = 0f ) {
 		
 		LineRenderer lineRenderer = sectorOutlineGameObject.GetComponent<LineRenderer>();
 		

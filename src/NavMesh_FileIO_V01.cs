@@ -73,7 +73,7 @@ public class NavMesh_FileIO_V01
 				if (connectedSector.mRegion != sector.mRegion)		// Inter-Region Connection found
 				{
 					// Each link from another region is stored once per direction it appears in,
-					// and the reader adds both directions for each entry.
+					// and the reader adds that one direction for each entry.
 					mInterRegionSectorConnections.Add (new short[4] { (short)sector.mRegion.mIndex , (short)sector.mIndex , (short)connectedSector.mRegion.mIndex , (short)connectedSector.mIndex });
 				}else
 				{				// Intra-Region Connection
@@ -174,7 +174,6 @@ public class NavMesh_FileIO_V01
 			sect1 = reg1.mRegionSectorList2[sect1ID];
 			sect2 = reg2.mRegionSectorList2[sect2ID];
 			sect1.mSectorList.Add ( sect2 );
-			sect2.mSectorList.Add ( sect1 );
 		}
 	}
 }

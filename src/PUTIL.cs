@@ -1689,7 +1689,7 @@ public static class PUTIL
 					&& point.y >= sector.mMin.y && point.y < sector.mMax.y );
 	}
 	
-	public static bool POINT_INSIDE_SECTOR( Vector3 point , PathSectorV01 sector , float sizeAdjustment ) {
+	public static bool POINT_INSIDE_SECTOR( Vector3 point , PathSectorV01 sector , float sizeAdjustment = 0f ) {
 		// The box is widened by sizeAdjustment on every side, including height.
 		return ( point.x >= sector.mMin.x - sizeAdjustment && point.x < sector.mMax.x + sizeAdjustment 
 			&& point.z >= sector.mMin.z - sizeAdjustment && point.z < sector.mMax.z + sizeAdjustment

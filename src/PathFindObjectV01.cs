@@ -229,14 +229,15 @@ public class PathFindObjectV01
     }
 
     /// <summary>
-    /// A match is found either by sector identity or by mFinish lying inside a neighbour. On a
-    /// match it fills in mFinishSector if unset and makes sure a two-sector cached route exists.
+    /// A match is found either by sector identity or, when no finish sector is given, by mFinish
+    /// lying inside a neighbour. On a match it fills in mFinishSector if unset and makes sure a
+    /// two-sector cached route exists.
     /// </summary>
     public bool START_FINISH_SECTOR_ADJACENT()
     {
         foreach (PathSectorV01 sector in mStartSector.mSectorList)
         {
-            if (mFinishSector == sector || PUTIL.POINT_INSIDE_SECTOR(sector, mFinish))
+            if (mFinishSector == sector || mFinishSector == null && PUTIL.POINT_INSIDE_SECTOR(sector, mFinish))
             {
                 // Only set when unknown, so an explicitly requested finish sector is kept.
                 if (mFinishSector == null)

@@ -604,8 +604,11 @@ public class PathFinderV01
                 }
             else
                 { // the node has been a member of the open list -
-                // Since the F value has been modified we must re-position the
-                // element in the heap.
+                // The cheaper route replaces its g, parent and path point, and since the F value
+                // has been modified we must re-position the element in the heap.
+                neighbour.mOpenListElement.mGcost = gCost;
+                neighbour.mOpenListElement.mParentOLNode = mLowestOLNode;
+                neighbour.mOpenListElement.mPathPoint = pathPoint;
                 mOpenListNodes.UpHeapOpenElement( gCost + hCost, neighbour.mOpenListElement ); 
                 }
             }

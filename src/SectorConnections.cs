@@ -345,12 +345,12 @@ public static class SectorConnections
         ulong portalSize2 = 0;
 
         ulong rowStart = sectorStart;
-        ulong rowEnd2 = rowStart + (sectorEndRow - 1) * sector.mRegion.mNormalMapWidth;
+        ulong rowEnd2 = rowStart + sectorEndRow * sector.mRegion.mNormalMapWidth;
         short rowSectorIndex = -1;
         ulong portalSize3 = 0;
 
         ulong rowStart2 = sectorStart + sectorEndCell - 1;
-        ulong rowEnd3 = rowStart2 + (sectorEndRow - 1) * sector.mRegion.mNormalMapWidth;
+        ulong rowEnd3 = rowStart2 + sectorEndRow * sector.mRegion.mNormalMapWidth;
         short rowSectorIndex2 = -1;
         ulong portalSize4 = 0;
 

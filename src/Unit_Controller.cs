@@ -579,7 +579,6 @@ public class Unit_Controller : MonoBehaviour
         if (mTurningSide == 0)
         {
             mTurningAngle = 0;
-            return;
         }
         else
         mTurningSide = Mathf.Sign(mTurningSide);
@@ -606,7 +605,7 @@ public class Unit_Controller : MonoBehaviour
         transform.Rotate(mEulerFacing);
 
         // DAMP TURNING ANGLE
-        if (mMovementDestinationPriority < 1 && mTurningAngle > 0)
+        if (mMovementDestinationPriority < 1 && mTurningAngle != 0)
         {
             mTurningAngle -= mRotationSpeed * Time.deltaTime * mTurningAngle;
         }
@@ -615,9 +614,8 @@ public class Unit_Controller : MonoBehaviour
         if (mMovementVector.sqrMagnitude < 0.000001f)
             return;
 
-        // Speed falls with the turn, e.g. a 90 degree turn halves it; negative angles give a
-        // factor above 1.
-        float movementNormalizer = ((180 - mTurningAngle) / 180);
+        // Speed falls with the turn either way, e.g. a 90 degree turn halves it.
+        float movementNormalizer = ((180 - Mathf.Abs(mTurningAngle)) / 180);
         
         mMovementVector = transform.forward * mCurrentSpeed * movementNormalizer;
         // Constant downward pull; CUSTOM_MOVE then overrides y with the ground height when the ray
@@ -681,7 +679,7 @@ public class Unit_Controller : MonoBehaviour
         transform.Rotate(mEulerFacing);
 
         // DAMP TURNING ANGLE
-        if (applyTurningDamping && mMovementDestinationPriority < 1 && mTurningAngle > 0)
+        if (applyTurningDamping && mMovementDestinationPriority < 1 && mTurningAngle != 0)
         {
             mTurningAngle -= mRotationSpeed * Time.deltaTime * mTurningAngle;
         }

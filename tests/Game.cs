@@ -10,10 +10,15 @@ using Xunit;
 public abstract class Game : IDisposable
 {
 	protected readonly string mData = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	protected readonly StringWriter mLog = new StringWriter();
+	readonly TextWriter mConsole = Console.Out;
+	readonly string mWorkingDirectory = Directory.GetCurrentDirectory();
 
 	protected Game()
 	{
 		Directory.CreateDirectory(mData);
+		Directory.SetCurrentDirectory(mData);
+		Console.SetOut(mLog);
 		Application.persistentDataPath = mData;
 		foreach (FieldInfo f in typeof(STGS).GetFields()) f.SetValue(null, typeof(STGS_DEFAULT).GetField(f.Name).GetValue(null));
 		APP.mGamestate = new Gamestate();
@@ -26,5 +31,13 @@ public abstract class Game : IDisposable
 
 	protected void Write(string file, string text) { File.WriteAllText(Path.Combine(mData, file), text); }
 
-	public void Dispose() { Runtime.Reset(); Directory.Delete(mData, true); }
+	protected GameObject Find(string name) { return Scenes.Find(name); }
+
+	public void Dispose()
+	{
+		Runtime.Reset();
+		Console.SetOut(mConsole);
+		Directory.SetCurrentDirectory(mWorkingDirectory);
+		Directory.Delete(mData, true);
+	}
 }

@@ -140,6 +140,9 @@ namespace UnityEngine
 
 		public bool CompareTag(string t) { return tag == t; }
 
+		// Unity-4 shortcut properties.
+		public Collider collider { get { return GetComponent<Collider>(); } }
+
 		// "/A/B" is a path from a root, "A/B" a path ending anywhere; only active objects are found.
 		public static GameObject Find(string name)
 		{
@@ -177,6 +180,7 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() where T : class { return mGameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : class { return mGameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
+		public Collider collider { get { return mGameObject.collider; } }
 		public void SendMessage(string methodName) { mGameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { mGameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { mGameObject.SendMessage(methodName, options); }
