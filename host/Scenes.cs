@@ -7,7 +7,7 @@ public static class Scenes
 {
 	static Scenes()
 	{
-		Runtime.Scenes["Start Menu"] = () => Level();
+		LevelScenes.Register();
 		PathScenes.Register();
 	}
 
@@ -20,18 +20,6 @@ public static class Scenes
 		Directory.CreateDirectory(dataPath);
 		Runtime.BuildScene(scene);
 		return true;
-	}
-
-	// The game's first scene holds _APP; APP keeps it across loads.
-	static void App()
-	{
-		GameObject app = new GameObject("_APP");
-		app.AddComponent<APP>();
-	}
-
-	static void Level()
-	{
-		if (GameObject.Find("/_APP") == null) App();
 	}
 
 	// An object by path or name, inactive ones too (the active one first).

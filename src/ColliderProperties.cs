@@ -15,6 +15,15 @@ public class ColliderProperties : MonoBehaviour {
 	
 	public int mImpactReactionOverride;
 	
+	/// <summary>
+	/// Values of mImpactReactionOverride: Default (0) decides by mass, Enable and Disable force it.
+	/// </summary>
+	public static class ImpactReactionOverride {
+		public const int Default = 0;
+		public const int Enable = 1;
+		public const int Disable = 2;
+	}
+	
 	//SET AT RUNTIME
 	public float mMass = -1f;
 	public float mSurfaceSlidingSlopeScale = 1f;

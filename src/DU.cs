@@ -15,7 +15,7 @@ public static class DU {
 		}
 	}
 	
-	public static void MSGLOG (string message, float alignment) {
+	public static void MSGLOG (string message, float alignment = 0f) {
 		Debug.Log(message + " -- " + alignment + "\n");
 	}
 	

@@ -72,7 +72,7 @@ public class SND : MonoBehaviour {
 	/// Needs Start to have run, because new sources need the base prefab and holder. The final
 	/// volume is base × category × master; for example, 0.5 × 0.8 × 1.0 = 0.4.
 	/// </summary>
-	public static AudioSourceExt PLAY_CLIP (AudioClip audioClip, float volume, int audioCategory) {
+	public static AudioSourceExt PLAY_CLIP (AudioClip audioClip, float volume, int audioCategory = AUDIOCAT_SFX) {
 		AudioSourceExt audioSourceX = GET_AUDIOSOURCEX();
 		audioSourceX.mAudioSource.clip = audioClip;
 		audioSourceX.mAudioCategory = audioCategory;

@@ -1,17 +1,17 @@
 using UnityEngine;
 
 /// <summary>
-/// Animation state is driven by the controller's velocity and ground contact, so a TPControllerM
+/// Animation state is driven by the controller's velocity and ground contact, so a CharacterMotor
 /// must sit on the same object.
 /// </summary>
-[RequireComponent(typeof (TPControllerM))]
+[RequireComponent(typeof (CharacterMotor))]
 public class TPPlayerAnimationM : MonoBehaviour {
-	private TPControllerM TPControllerM;
+	private CharacterMotor TPControllerM;
 	public float runSpeedScale = 2.0f;
 	public float walkSpeedScale = 1.0f;
 	
 	void Awake () {
-		TPControllerM = GetComponent<TPControllerM> ();
+		TPControllerM = GetComponent<CharacterMotor> ();
 	}
 	
 	void Start () {

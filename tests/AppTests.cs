@@ -11,12 +11,15 @@ public class AppTests : Game
 	{
 		Write("Settings.ini", Settings);
 		Write(FILE.GAMESTATE_FILENAME, "<?xml version=\"1.0\"?><Gamestate><mCurrentLevelName>Level 2</mCurrentLevelName><mCurrentWaypointName>Waypoint_3</mCurrentWaypointName></Gamestate>");
+		Gamestate before = APP.mGamestate;
 		Boot("Start Menu");
 		Assert.Equal("zz", STGS.language);
 		Assert.False(STGS.GameplayHints);
 		Assert.Equal(0.3f, STGS.VolumeSFX);
 		Assert.Same(LZN.mGamePlayHints_zz, LZN.mGamePlayHints);
-		Assert.Equal("Waypoint_3", APP.mGamestate.mCurrentWaypointName);
+		// The saved state replaced the one in memory; the level then records where the player starts.
+		Assert.NotSame(before, APP.mGamestate);
+		Assert.Equal("Waypoint_0", APP.mGamestate.mCurrentWaypointName);
 	}
 
 	[Fact]

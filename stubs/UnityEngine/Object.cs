@@ -142,6 +142,9 @@ namespace UnityEngine
 
 		// Unity-4 shortcut properties.
 		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
 
 		// "/A/B" is a path from a root, "A/B" a path ending anywhere; only active objects are found.
 		public static GameObject Find(string name)
@@ -181,6 +184,9 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() where T : class { return mGameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
 		public Collider collider { get { return mGameObject.collider; } }
+		public Renderer renderer { get { return mGameObject.renderer; } }
+		public Camera camera { get { return mGameObject.camera; } }
+		public Animation animation { get { return mGameObject.animation; } }
 		public void SendMessage(string methodName) { mGameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { mGameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { mGameObject.SendMessage(methodName, options); }
@@ -369,6 +375,13 @@ namespace UnityEngine
 			{
 				Array a = (Array)value, c = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
 				for (int i = 0; i < a.Length; i++) { object e; if (TryCopy(a.GetValue(i), map, engine, out e)) c.SetValue(e, i); }
+				copy = c;
+				return true;
+			}
+			if (value is IDictionary)
+			{
+				IDictionary d = (IDictionary)value, c = (IDictionary)Activator.CreateInstance(value.GetType());
+				foreach (DictionaryEntry e in d) { object v; c[e.Key] = TryCopy(e.Value, map, engine, out v) ? v : null; }
 				copy = c;
 				return true;
 			}

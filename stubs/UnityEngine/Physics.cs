@@ -13,6 +13,17 @@ namespace UnityEngine
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
+	// One surface the CharacterController touched during a Move.
+	public class ControllerColliderHit
+	{
+		public CharacterController controller;
+		public Collider collider;
+		public Vector3 point, normal, moveDirection;
+		public float moveLength;
+		public GameObject gameObject { get { return collider.gameObject; } }
+		public Transform transform { get { return collider.transform; } }
+	}
+
 	public abstract class Collider : Component
 	{
 		public bool enabled = true;
@@ -135,6 +146,11 @@ namespace UnityEngine
 			Vector3 c = WorldCenter(center), d = p - c;
 			float r = WorldRadius;
 			return d.magnitude <= r ? p : c + d.normalized * r;
+		}
+		internal override void Closest(Vector3 a, Vector3 b, out Vector3 onSegment, out Vector3 onShape)
+		{
+			onSegment = Physics.ClosestOnSegment(a, b, WorldCenter(center));
+			onShape = ClosestPoint(onSegment);
 		}
 	}
 
@@ -286,6 +302,49 @@ namespace UnityEngine
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo)
 		{
 			return Raycast(start, end - start, out hitInfo, (end - start).magnitude, DefaultRaycastLayers);
+		}
+
+		public static bool CheckSphere(Vector3 position, float radius, int layerMask) { return OverlapSphere(position, radius, layerMask).Length > 0; }
+
+		static bool Overlaps(Collider c, Vector3 a, Vector3 b, float radius)
+		{
+			Vector3 onSegment, onShape;
+			c.Closest(a, b, out onSegment, out onShape);
+			return (onSegment - onShape).magnitude <= radius;
+		}
+
+		// Sweeps the capsule a-b of the radius along the direction; colliders it overlaps at the start are left out.
+		public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			Vector3 d = direction.normalized;
+			float best = float.PositiveInfinity, step = Mathf.Max(radius * 0.25f, 0.02f);
+			foreach (Collider c in Colliders(layerMask))
+			{
+				if (Overlaps(c, point1, point2, radius)) continue;
+				for (float t = step; t < distance + step; t += step)
+				{
+					float tt = Mathf.Min(t, distance);
+					if (tt >= best) break;
+					if (!Overlaps(c, point1 + d * tt, point2 + d * tt, radius)) continue;
+					float lo = tt - step, hi = tt;
+					for (int i = 0; i < 24; i++) { float mid = (lo + hi) * 0.5f; if (Overlaps(c, point1 + d * mid, point2 + d * mid, radius)) hi = mid; else lo = mid; }
+					Vector3 onSegment, onShape;
+					c.Closest(point1 + d * hi, point2 + d * hi, out onSegment, out onShape);
+					best = hi;
+					hitInfo.distance = hi;
+					hitInfo.point = onShape;
+					hitInfo.normal = (onSegment - onShape).normalized;
+					hitInfo.collider = c;
+					break;
+				}
+			}
+			return hitInfo.collider != null;
+		}
+
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			return CapsuleCast(origin, origin, radius, direction, out hitInfo, distance, layerMask);
 		}
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, ~0); }

@@ -40,6 +40,7 @@ namespace UnityEngine
 		// Drops every object and coroutine, resets time and input: a fresh start for the next run.
 		public static void Reset()
 		{
+			foreach (GameObject go in sObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			sObjects.Clear(); sCoroutines.Clear(); sDestroys.Clear();
 			sPendingLevel = null; QuitRequested = false;
 			Time.Reset(); Input.Release();

@@ -13,6 +13,8 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float time { get; private set; }
 		public static int frameCount { get; private set; }
+		// Time that runs on while the game is paused, as sound does.
+		public static float unscaledTime { get { return frameCount * Step; } }
 		internal static void Advance() { frameCount++; deltaTime = Step * timeScale; time += deltaTime; }
 		internal static void Reset() { timeScale = 1f; deltaTime = 0f; time = 0f; frameCount = 0; }
 	}
@@ -103,6 +105,7 @@ namespace UnityEngine
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { ErrorCount++; Console.WriteLine("Error: " + message); }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void LogException(Exception e) { ErrorCount++; Console.WriteLine(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
 		// Errors and exceptions logged so far, for the host's and the tests' checks.
 		public static int ErrorCount;
