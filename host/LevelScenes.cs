@@ -95,7 +95,7 @@ public static class LevelScenes
 	static GameObject Trail()
 	{
 		GameObject trail = new GameObject("Movement_Trail_1");
-		Add<TrailRenderer>(trail);
+		Add<TrailRenderer>(trail).time = 0.5f;
 		return trail;
 	}
 
@@ -116,7 +116,7 @@ public static class LevelScenes
 		Add<player_dev>(player);
 		GameObject projections = Obj("jump_projections", player);
 		Obj("jump_projections_LONG", Obj("jump_projections_LAT", projections));
-		Obj("Movement_Trail_1", player, new Vector3(0f, 1.3f, 0.22f)).AddComponent<TrailRenderer>();
+		Obj("Movement_Trail_1", player, new Vector3(0f, 1.3f, 0.22f)).AddComponent<TrailRenderer>().time = 0.5f;
 		Add<SkinnedMeshRenderer>(Obj("rootJoint", player));
 		return player;
 	}
@@ -222,7 +222,7 @@ public static class LevelScenes
 		Box("Wall", geometry, new Vector3(25f, 10f, 0f), new Vector3(2f, 20f, 40f), Vector3.zero, "Terrain");
 		Box("Slope", geometry, new Vector3(-35f, 5f, 0f), new Vector3(30f, 2f, 30f), new Vector3(0f, 0f, -50f), "Terrain");
 		Box("LowPlatform", geometry, new Vector3(0f, -61f, 130f), new Vector3(60f, 2f, 60f), Vector3.zero, "Terrain");
-		Box("Pusher", geometry, new Vector3(-10f, 1.5f, 15f), new Vector3(3f, 3f, 3f), Vector3.zero, "Translating_Collider");
+		Box("Pusher", geometry, new Vector3(-10f, 1.5f, 15f), new Vector3(3f, 3f, 3f), Vector3.zero, "Translating_Collider").AddComponent<ColliderProperties>();
 
 		GameObject waypoints = Obj("WAYPOINTS", level);
 		Waypoint(waypoints, "Waypoint_0", new Vector3(0f, 0f, 0f));
@@ -324,10 +324,16 @@ public static class LevelScenes
 		Rendered(surface, 1);
 		Add<ParticleSystem>(Obj("jumpsphere_magnitude_particles_1", sphere));
 
-		GameObject platform = Box("MovingPlatform_1", world, new Vector3(40f, -1f, 60f), new Vector3(10f, 2f, 10f), Vector3.zero, "Terrain");
-		Add<movingPlatform_1>(platform);
-		GameObject mover = Box("SimpleMover_1", world, new Vector3(-40f, -1f, 60f), new Vector3(10f, 2f, 10f), Vector3.zero, "Terrain");
-		Add<SimpleMover>(mover);
+		movingPlatform_1 platform = Add<movingPlatform_1>(Box("MovingPlatform_1", world, new Vector3(40f, -1f, 60f), new Vector3(10f, 2f, 10f), Vector3.zero, "Terrain"));
+		platform.mMovementSpeed = 4f;
+		platform.mTravelDistances = new Vector3(20f, 0f, 0f);
+		SimpleMover mover = Add<SimpleMover>(Box("SimpleMover_1", world, new Vector3(-40f, -1f, 60f), new Vector3(10f, 2f, 10f), Vector3.zero, "Terrain"));
+		mover.mMovementSpeed = 4f;
+		mover.mTravelDistances = new Vector3(0f, 0f, 20f);
+		mover.mPauseAtTranslateEndPointDuration = 1f;
+		mover.mRotate = true;
+		mover.mRotationSpeed = 30f;
+		mover.mRotationVector = Vector3.up;
 
 		GameObject vortex = Obj("FinishVortex", world, new Vector3(0f, 2f, 130f));
 		Trigger(vortex, 30f);

@@ -65,9 +65,10 @@ public class ImpactReaction : MonoBehaviour
 		{
 			if( mAccruedImpactMovementDistance < 0.0f ) // - Player has moved backwards past its original position
 			{
-				// The overshoot is negative, so adding it reduces this final step so the object
-				// stops closer to its starting point.
-				mCurrentImpactTravelDistance += mAccruedImpactMovementDistance;
+				// The overshoot is taken back, so the object stops at its starting point.
+				mTransform.position -= mImpactDirection * mAccruedImpactMovementDistance;
+				mAccruedImpactMovementDistance = 0.0f;
+				mCurrentImpactTravelDistance = 0.0f;
 				mImpactPhase = 0.0f;
 			}
 			

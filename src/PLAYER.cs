@@ -98,6 +98,7 @@ public class PLAYER : MonoBehaviour {
         // trigger waypoint respawn if Respawn key pressed
         //--------------------------------------------------
         if(     Time.time - mPlayerActivatedRespawnTime      > 1f
+            &&  ! mExecutingFallRespawn
             &&  INP.mKeyDownTime_RESPAWN            >  INP.mKeyUpTime_RESPAWN
             &&  Time.time - INP.mKeyDownTime_RESPAWN > 0.3f  ) {
 
@@ -240,7 +241,7 @@ public class PLAYER : MonoBehaviour {
         RaycastHit hit;
         // If the last contact surface lies straight below within 100 units, the player is still
         // over the surface they left, so no steering is applied and the target is dropped.
-        if( mController.mLastCollisionObject.collider.Raycast( raytest, out hit, 100f ) ) {
+        if( mController.mLastCollisionObject != null && mController.mLastCollisionObject.collider.Raycast( raytest, out hit, 100f ) ) {
             mDirectedLanding_currentCollider = null;
             return;
         }
@@ -290,7 +291,7 @@ public class PLAYER : MonoBehaviour {
                 foreach( Collider c in overlapColliders ) {
                     // The surface the player last touched is skipped unless its top is at least
                     // 100 units below, so a wall jumped off is not picked again at once.
-                    if( c == mController.mLastCollisionObject.collider  ) {
+                    if( mController.mLastCollisionObject != null && c == mController.mLastCollisionObject.collider  ) {
                         if( mTransform.position.y - mController.mLastCollisionObject.collider.bounds.max.y < 100f ) {
                             continue;
                         }

@@ -1031,7 +1031,7 @@ public class TPController : MonoBehaviour
 					
 					horizontalCollisionDisplacement.y=collisionVerticalDisplacement;
 					
-					int horizontalDisplacementMask = 1 << LayerMask.NameToLayer("default");
+					int horizontalDisplacementMask = 1 << LayerMask.NameToLayer("Default");
 					
 					if(!Physics.CheckSphere(mTransform.position+horizontalCollisionDisplacement+Vector3.up*(mController.height-mController.radius), mController.radius*0.9f, horizontalDisplacementMask))
 						mTransform.position += horizontalCollisionDisplacement;

@@ -112,14 +112,14 @@ public class ThirdPersonPlayerAnimation : MonoBehaviour {
 	}
 	
 	// When player lands from a high fall
-	void DidLand()
+	void onLAND()
 	{
 		// Play stops other clips on layer 10, so landing replaces any held jump pose.
 		animation.Play("fall_land_1");
 	}
 
 	// Wallrunning ------------------------------------------------------------
-	void WALLJUMP_EXECUTED()
+	void onWALL_JUMP()
 	{
 	}
 }

@@ -106,7 +106,7 @@ public class ThirdPersonPlayerAnimationMTR : MonoBehaviour {
 		
 	}
 	
-	void DidLand ()
+	void onLAND ()
 	{
 		// Play stops the other clips on the same layer, so the landing clip cuts off jump_fall_1
 		// on layer 10.

@@ -169,19 +169,63 @@ namespace UnityEngine
 		public bool isGrounded { get { return (collisionFlags & CollisionFlags.Below) != 0; } }
 		public Vector3 velocity { get; private set; }
 
+		// Moves in steps of half the radius; at each step the capsule is pushed out of the solid colliders it
+		// entered and the rest of the motion slides along them. Each surface touched gets one
+		// OnControllerColliderHit, the ground last.
 		public CollisionFlags Move(Vector3 motion)
 		{
-			Vector3 start = transform.position;
-			transform.position = start + motion;
-			collisionFlags = CollisionFlags.None;
-			velocity = Time.deltaTime > 0f ? (transform.position - start) / Time.deltaTime : Vector3.zero;
-			return collisionFlags;
+			Vector3 start = transform.position, position = start;
+			float r = WorldRadius;
+			Bounds swept = bounds;
+			swept.Encapsulate(new Bounds(swept.center + motion, swept.size));
+			swept.extents += Vector3.one * r;
+			List<Collider> solids = new List<Collider>();
+			foreach (Collider c in Physics.Colliders(~0))
+				if (c != this && !c.isTrigger && Physics.Intersects(c.bounds, swept)) solids.Add(c);
+			CollisionFlags flags = CollisionFlags.None;
+			List<ControllerColliderHit> hits = new List<ControllerColliderHit>();
+			int steps = Mathf.Max(1, Mathf.CeilToInt(motion.magnitude / Mathf.Max(r * 0.5f, 0.01f)));
+			Vector3 step = motion / steps;
+			for (int i = 0; i < steps; i++)
+			{
+				position += step;
+				for (int pass = 0; pass < 4; pass++)
+				{
+					bool pushed = false;
+					foreach (Collider c in solids)
+					{
+						Vector3 a, b, onSegment, onShape;
+						Segment(position, out a, out b);
+						c.Closest(a, b, out onSegment, out onShape);
+						Vector3 away = onSegment - onShape;
+						float distance = away.magnitude;
+						if (distance >= r) continue;
+						Vector3 normal = distance > 1e-5f ? away / distance : c is BoxCollider ? ((BoxCollider)c).FaceNormal(onSegment) : Vector3.up;
+						position += normal * (r - distance + 1e-4f);
+						float into = Vector3.Dot(step, normal);
+						if (into < 0f) step -= normal * into;
+						CollisionFlags flag = normal.y > 0.05f ? CollisionFlags.Below : normal.y < -0.05f ? CollisionFlags.Above : CollisionFlags.Sides;
+						flags |= flag;
+						hits.RemoveAll(h => h.collider == c);
+						hits.Add(new ControllerColliderHit { controller = this, collider = c, point = onShape, normal = normal, moveDirection = motion.normalized, moveLength = motion.magnitude });
+						pushed = true;
+					}
+					if (!pushed) break;
+				}
+			}
+			transform.position = position;
+			collisionFlags = flags;
+			velocity = Time.deltaTime > 0f ? (position - start) / Time.deltaTime : Vector3.zero;
+			hits.Sort((x, y) => x.normal.y.CompareTo(y.normal.y));
+			foreach (ControllerColliderHit hit in hits) SendMessage("OnControllerColliderHit", hit, SendMessageOptions.DontRequireReceiver);
+			return flags;
 		}
 
 		internal float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.z)); } }
-		internal void Segment(out Vector3 a, out Vector3 b)
+		internal void Segment(out Vector3 a, out Vector3 b) { Segment(transform.position, out a, out b); }
+		void Segment(Vector3 position, out Vector3 a, out Vector3 b)
 		{
-			Vector3 c = WorldCenter(center), up = transform.up;
+			Vector3 c = position + transform.rotation * Vector3.Scale(center, transform.lossyScale), up = transform.up;
 			float half = Mathf.Max(0f, height * Mathf.Abs(transform.lossyScale.y) * 0.5f - WorldRadius);
 			a = c - up * half; b = c + up * half;
 		}
@@ -202,10 +246,13 @@ namespace UnityEngine
 			float r = WorldRadius;
 			hit = new RaycastHit();
 			if ((origin - Physics.ClosestOnSegment(a, b, origin)).magnitude < r) return false;
-			// March to the surface, then refine: the capsule is convex, so the first entry is found.
+			// March across the capsule's bounds to the surface, then refine: the capsule is convex, so the first
+			// entry is found.
 			Vector3 d = direction.normalized;
-			float step = Mathf.Max(r * 0.25f, 0.01f), t = 0f;
-			while (t <= maxDistance)
+			float step = Mathf.Max(r * 0.25f, 0.01f), t, leave;
+			if (!Physics.Slab(bounds, origin, d, out t, out leave)) return false;
+			t = Mathf.Max(t, 0f);
+			while (t <= Mathf.Min(maxDistance, leave + step))
 			{
 				Vector3 p = origin + d * t;
 				if ((p - Physics.ClosestOnSegment(a, b, p)).magnitude <= r)
@@ -238,6 +285,41 @@ namespace UnityEngine
 	public static class Physics
 	{
 		const int DefaultRaycastLayers = ~(1 << 2);
+
+		internal static bool Intersects(Bounds a, Bounds b)
+		{
+			Vector3 amin = a.min, amax = a.max, bmin = b.min, bmax = b.max;
+			return amin.x <= bmax.x && amax.x >= bmin.x && amin.y <= bmax.y && amax.y >= bmin.y && amin.z <= bmax.z && amax.z >= bmin.z;
+		}
+
+		// Each frame: OnTriggerEnter and OnTriggerExit between trigger colliders and character controllers, sent to both.
+		static readonly HashSet<KeyValuePair<Collider, Collider>> sTouching = new HashSet<KeyValuePair<Collider, Collider>>();
+		internal static void Step()
+		{
+			List<Collider> all = Colliders(~0), triggers = all.FindAll(c => c.isTrigger), bodies = all.FindAll(c => c is CharacterController);
+			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
+			foreach (Collider trigger in triggers)
+				foreach (Collider body in bodies)
+				{
+					if (trigger.gameObject == body.gameObject || !Intersects(trigger.bounds, body.bounds)) continue;
+					Vector3 a, b, onSegment, onShape;
+					((CharacterController)body).Segment(out a, out b);
+					trigger.Closest(a, b, out onSegment, out onShape);
+					if ((onSegment - onShape).magnitude <= ((CharacterController)body).WorldRadius) now.Add(new KeyValuePair<Collider, Collider>(trigger, body));
+				}
+			foreach (KeyValuePair<Collider, Collider> pair in now)
+				if (!sTouching.Contains(pair)) Tell(pair, "OnTriggerEnter");
+			foreach (KeyValuePair<Collider, Collider> pair in sTouching)
+				if (!now.Contains(pair) && pair.Key && pair.Value) Tell(pair, "OnTriggerExit");
+			sTouching.Clear();
+			sTouching.UnionWith(now);
+		}
+		static void Tell(KeyValuePair<Collider, Collider> pair, string message)
+		{
+			pair.Key.SendMessage(message, pair.Value, SendMessageOptions.DontRequireReceiver);
+			if (pair.Value) pair.Value.SendMessage(message, pair.Key, SendMessageOptions.DontRequireReceiver);
+		}
+		internal static void Reset() { sTouching.Clear(); }
 
 		internal static Vector3 ClosestOnSegment(Vector3 a, Vector3 b, Vector3 p)
 		{
@@ -322,7 +404,12 @@ namespace UnityEngine
 			foreach (Collider c in Colliders(layerMask))
 			{
 				if (Overlaps(c, point1, point2, radius)) continue;
-				for (float t = step; t < distance + step; t += step)
+				// Only the stretch of the sweep that crosses the collider's bounds is walked.
+				Bounds near = c.bounds;
+				near.extents += Vector3.one * (radius + (point2 - point1).magnitude * 0.5f);
+				float enter, leave;
+				if (!Slab(near, (point1 + point2) * 0.5f, d, out enter, out leave) || enter > distance || leave < 0f) continue;
+				for (float t = Mathf.Max(enter, 0f) + step; t < Mathf.Min(leave, distance) + step; t += step)
 				{
 					float tt = Mathf.Min(t, distance);
 					if (tt >= best) break;
@@ -340,6 +427,21 @@ namespace UnityEngine
 				}
 			}
 			return hitInfo.collider != null;
+		}
+
+		// Where a ray enters and leaves a box.
+		internal static bool Slab(Bounds box, Vector3 origin, Vector3 d, out float enter, out float leave)
+		{
+			enter = float.NegativeInfinity; leave = float.PositiveInfinity;
+			Vector3 min = box.min, max = box.max;
+			for (int i = 0; i < 3; i++)
+			{
+				if (Mathf.Abs(d[i]) < 1e-12f) { if (origin[i] < min[i] || origin[i] > max[i]) return false; continue; }
+				float t1 = (min[i] - origin[i]) / d[i], t2 = (max[i] - origin[i]) / d[i];
+				enter = Mathf.Max(enter, Mathf.Min(t1, t2));
+				leave = Mathf.Min(leave, Mathf.Max(t1, t2));
+			}
+			return enter <= leave;
 		}
 
 		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)

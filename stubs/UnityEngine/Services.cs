@@ -33,7 +33,7 @@ namespace UnityEngine
 
 		static bool Down(Dictionary<string, float> d, string name) { float v; return d.TryGetValue(name, out v) && v != 0f; }
 		public static float GetAxis(string name) { float v; return sNow.TryGetValue(name, out v) ? v : 0f; }
-		public static float GetAxisRaw(string name) { return Mathf.Sign(GetAxis(name)) * (GetAxis(name) == 0f ? 0f : 1f); }
+		public static float GetAxisRaw(string name) { return GetAxis(name); }
 		public static bool GetButton(string name) { return Down(sNow, name); }
 		public static bool GetButtonDown(string name) { return Down(sNow, name) && !Down(sBefore, name); }
 		public static bool GetButtonUp(string name) { return !Down(sNow, name) && Down(sBefore, name); }
