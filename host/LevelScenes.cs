@@ -90,6 +90,7 @@ public static class LevelScenes
 		Add<UISlicedSprite>(Obj("Background", hint));
 		Resources.Register("Hints/HintMessageBox", hint);
 		Resources.Register("Level/InkPickup_Black", InkPickup("InkPickup_Black"));
+		Resources.Register("Level/InkPickup_Blue", InkPickup("InkPickup_Blue"));
 	}
 
 	static GameObject Trail()
@@ -277,10 +278,15 @@ public static class LevelScenes
 	{
 		GameObject pickups = Obj("PICKUPS", level);
 		GameObject areas = Obj("PickupSpawnAreaContainer", pickups);
-		GameObject area = Obj("SpawnArea_1", areas, new Vector3(0f, 5f, 60f));
+		GameObject area = Obj("SpawnArea_1", areas, new Vector3(8f, 5f, 68f));
 		Add<MeshFilter>(area).sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(10f, 1f, 10f)) };
 		PickupSpawnArea spawn = Add<PickupSpawnArea>(area);
 		spawn.mPickupPrefab = (GameObject)Resources.Load("Level/InkPickup_Black", typeof(GameObject));
+		GameObject blueArea = Obj("SpawnArea_2", areas, new Vector3(-10f, 5f, -10f));
+		Add<MeshFilter>(blueArea).sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(6f, 1f, 6f)) };
+		PickupSpawnArea blueSpawn = Add<PickupSpawnArea>(blueArea);
+		blueSpawn.mPickupPrefab = (GameObject)Resources.Load("Level/InkPickup_Blue", typeof(GameObject));
+		blueSpawn.mSpawnAmount = 2;
 		Obj("SpawnedPickupsContainer", pickups);
 
 		GameObject blue = Obj("InkPickup_Blue", pickups, new Vector3(8f, 1f, 8f));
@@ -289,13 +295,13 @@ public static class LevelScenes
 		Add<Pickup>(pickup).mPickAudio_PFB = (AudioClip)Resources.Load("Audio/Pickups/ink_pickup_1", typeof(AudioClip));
 		Add<ParticleSystem>(Obj("pickup_particles_shine", pickup));
 
-		GameObject follow = Obj("InkPickup_Gold", pickups, new Vector3(-8f, 1f, 8f));
+		GameObject follow = Obj("InkPickup_Follow", pickups, new Vector3(-8f, 1f, 8f));
 		Trigger(follow, 5f);
 		Add<PickupFollow>(follow);
 
-		GameObject active = Obj("InkPickup_Active", pickups, new Vector3(12f, 1f, -12f));
-		Trigger(active, 50f);
-		Add<Pickup_Trigger>(active);
+		GameObject active = Obj("InkPickup_Gold", pickups, new Vector3(12f, 1f, -12f));
+		Trigger(active, 8f);
+		Add<Pickup_Trigger>(active).mTriggerRadius = 8f;
 		Add<ParticleSystem>(Obj("pickup_particles_shine", active));
 	}
 
@@ -311,16 +317,22 @@ public static class LevelScenes
 		Trigger(gravityTrigger, 10f);
 		Add<GravitySphereTrigger>(gravityTrigger);
 
-		GameObject pad = Obj("Jumppad_1", world, new Vector3(-15f, 0f, -15f));
+		GameObject pad = Obj("Jumppad_1", world, new Vector3(0f, 0f, -40f));
 		Add<Jumppad>(pad);
-		Box("jumppad_dais", pad, new Vector3(-15f, -0.5f, -15f), new Vector3(4f, 1f, 4f), Vector3.zero, "Terrain").AddComponent<ColliderProperties>().mResponsiveForceMagnitude = 40f;
+		ColliderProperties padForce = Box("jumppad_dais", pad, new Vector3(0f, -0.5f, -40f), new Vector3(4f, 1f, 4f), Vector3.zero, "Terrain").AddComponent<ColliderProperties>();
+		padForce.mResponsiveForceMagnitude = 40f;
+		padForce.mResponsiveForce_onJump = true;
 		Rendered(Obj("jumppad_active_surface2", pad), 1);
 
 		GameObject sphere = Obj("Jumpsphere_1", world, new Vector3(15f, 3f, -15f));
 		Add<Jumpsphere>(sphere);
 		GameObject surface = Obj("jumpsphere_active_surface", sphere);
 		Add<SphereCollider>(surface).radius = 3f;
-		Add<ColliderProperties>(surface).mResponsiveForceMagnitude = 30f;
+		ColliderProperties sphereForce = Add<ColliderProperties>(surface);
+		sphereForce.mResponsiveForceMagnitude = 30f;
+		sphereForce.mResponsiveForce_onJump = true;
+		sphereForce.mCRFDirectionAssisted = true;
+		Obj("CRF_direction_target", surface, new Vector3(0f, 10f, 20f));
 		Rendered(surface, 1);
 		Add<ParticleSystem>(Obj("jumpsphere_magnitude_particles_1", sphere));
 

@@ -140,9 +140,9 @@ public class PickupSpawnArea : MonoBehaviour
 					
 				lPickSphereInstance.transform.parent = LEVEL.mSpawnedPickupsContainer.transform;
 				
-				// Every spawned pickup takes this one resource name, which Pickup then uses as the
-				// item name.
-				lPickSphereInstance.name = RES.mInkPickup_Black_PFB.name;
+				// Every spawned pickup takes its prefab's name, which Pickup then uses as the item
+				// name.
+				lPickSphereInstance.name = mPickupPrefab.name;
 				
 				lPickupSpawnIndex++;
 			}
