@@ -86,8 +86,10 @@ public static class LevelScenes
 		GameObject cloudPlane = Rendered(new GameObject("Cloud_Plane_1"), 2);
 		Resources.Register("Sky/Cloud_Plane_1", cloudPlane);
 		GameObject hint = new GameObject("HintMessageBox");
-		Add<UILabel>(Obj("Label", hint)).font = Add<UIFont>(Obj("Font", hint));
-		Add<UISlicedSprite>(Obj("Background", hint));
+		UILabel label = Add<UILabel>(Obj("Label", hint));
+		label.font = Add<UIFont>(Obj("Font", hint));
+		label.color = new Color(1f, 1f, 1f, 0f);
+		Add<UISlicedSprite>(Obj("Background", hint)).color = new Color(0f, 0f, 0f, 0f);
 		Resources.Register("Hints/HintMessageBox", hint);
 		Resources.Register("Level/InkPickup_Black", InkPickup("InkPickup_Black"));
 		Resources.Register("Level/InkPickup_Blue", InkPickup("InkPickup_Blue"));

@@ -38,7 +38,7 @@ public class CloudPlane
 	public float mWindChangeSpeed = 0.09f; // define how fast the current drifting pattern will change towards the new one
 	
 	
-	private void ClouPlane(){
+	public CloudPlane(){
 		mWindDirection = LEVEL.mLevelWindVector;
 	}
 }

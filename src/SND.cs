@@ -65,7 +65,8 @@ public class SND : MonoBehaviour {
 	}
 
 	void PLAY_MUSIC () {
-		
+		// The ambience plays through the pool and loops for as long as the game runs.
+		PLAY_CLIP(RES.mAmbience_wind_chimes_1, 1.0f, AUDIOCAT_AMBIENCE).mAudioSource.loop = true;
 	}
 	
 	/// <summary>

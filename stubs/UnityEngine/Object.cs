@@ -129,10 +129,12 @@ namespace UnityEngine
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+		// Inactive objects get no messages.
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = false;
-			foreach (Component c in mComponents.ToArray())
+			if (activeInHierarchy)
+				foreach (Component c in mComponents.ToArray())
 				if (c is MonoBehaviour && !c.mDestroyed) received |= Runtime.Call(c, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");

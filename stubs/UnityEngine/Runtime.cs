@@ -113,9 +113,9 @@ namespace UnityEngine
 		{
 			if (obj.mDestroyed) return;
 			obj.mDestroyed = true;
-			GameObject go = obj as GameObject;
-			if (go != null)
+			if (obj is GameObject)
 			{
+				GameObject go = (GameObject)obj;
 				foreach (Transform child in go.transform.mChildren.ToArray()) DestroyNow(child.gameObject);
 				foreach (Component c in go.mComponents) c.mDestroyed = true;
 				if (go.transform.mParent != null) go.transform.mParent.mChildren.Remove(go.transform);

@@ -1,0 +1,215 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Menus, settings, hints, sound and sky as played from the host.
+public class MenuTests : Game
+{
+	void Press(string key) { Input.Hold(new Dictionary<string, float> { { key, 1f } }); Frames(1); Input.Hold(new Dictionary<string, float>()); Frames(1); }
+	void Click(string button) { Find(button).SendMessage("OnClick"); Frames(1); }
+
+	[Fact]
+	public void StartScreenOpensSettingsAndExitSavesAndQuits()
+	{
+		Boot("Start Menu");
+		Frames(2);
+		Click("Button:Settings");
+		Assert.True(Find("Main Menu").activeInHierarchy);
+		Assert.False(Find("Start Menu").activeInHierarchy);
+		Assert.Equal(0f, Time.timeScale);
+		// Resume in the start menu scene goes back to the start screen.
+		Click("Button:Resume");
+		Assert.True(Find("Start Menu").activeInHierarchy);
+		Frames(1);
+		STGS.VolumeMusic = 0.4f;
+		Click("Button:Exit");
+		Assert.True(Runtime.QuitRequested);
+		Assert.Contains("VolumeMusic=0.4", File.ReadAllText(Path.Combine(mData, "Settings.ini")));
+	}
+
+	[Fact]
+	public void EscapeOpensTheMainMenuWithOneTabAtATimeAndClosingSaves()
+	{
+		Boot("Level 1");
+		Frames(2);
+		Press("escape");
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(Screen.lockCursor);
+		Assert.True(Find("General Options").activeInHierarchy);
+		foreach (string tab in new[] { "Graphics", "Difficulty", "Audio", "QUIT" })
+		{
+			Click("Button:" + tab);
+			int shown = 0;
+			foreach (string window in new[] { "General Options", "Graphics Options", "Difficulty Options", "Audio Options", "Quit Confirm" })
+				if (Find(window).activeInHierarchy) shown++;
+			Assert.Equal(1, shown);
+		}
+		Assert.True(Find("Quit Confirm").activeInHierarchy);
+		// A click does not lock the cursor while a menu is open.
+		Input.Hold(new Dictionary<string, float> { { "mouse 0", 1f } });
+		Frames(1);
+		Input.Hold(new Dictionary<string, float>());
+		Assert.False(Screen.lockCursor);
+		Press("escape");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(Screen.lockCursor);
+		Assert.True(File.Exists(Path.Combine(mData, "Settings.ini")));
+		Screen.lockCursor = false;
+		Input.Hold(new Dictionary<string, float> { { "mouse 0", 1f } });
+		Frames(1);
+		Assert.True(Screen.lockCursor);
+		Input.Hold(new Dictionary<string, float>());
+		Press("escape");
+		Click("Button:QUIT");
+		Frames(1);
+		Click("Button:QuitConfirmed");
+		Assert.True(Runtime.QuitRequested);
+	}
+
+	[Fact]
+	public void SettingsControlsShowChangeAndResetTheSettings()
+	{
+		Write("Settings.ini", "[Settings]\nlanguage=en\nGameplayHints=False\nReticleDisplay=True\nMovementTrail=0.25\nCRFDirectionAssist=True\nVolumeMaster=0.5\nVolumeAmbience=1\nVolumeSFX=1\nVolumeMusic=1\n");
+		Boot("Level 1");
+		Frames(2);
+		Assert.False(Find("Check:GameplayHints").GetComponent<UICheckbox>().isChecked);
+		Assert.Equal(0.5f, Find("Slider:VolumeMaster").GetComponent<UISlider>().sliderValue);
+		Assert.Equal(0.5f, AudioListener.volume);
+		Press("escape");
+		Frames(1);
+		Find("Check:ReticleDisplay").GetComponent<UICheckbox>().isChecked = false;
+		Assert.False(STGS.ReticleDisplay);
+		Click("Button:Audio");
+		Frames(1);
+		Find("Slider:VolumeSFX").GetComponent<UISlider>().sliderValue = 0.5f;
+		Assert.Equal(0.5f, STGS.VolumeSFX);
+		Assert.Equal(0.25f, AudioListener.volume);
+		Find("Slider:VolumeAmbience").GetComponent<UISlider>().sliderValue = 0.2f;
+		Assert.Equal(0.2f * 0.5f, Playing("ambience_dev_1").volume, 3);
+		Click("Button:DefaultAudio");
+		Assert.Equal(1f, STGS.VolumeSFX);
+		Assert.Equal(1f, STGS.VolumeMaster);
+		Assert.Equal(1f, Find("Slider:VolumeSFX").GetComponent<UISlider>().sliderValue);
+		Assert.False(STGS.ReticleDisplay);
+		Press("escape");
+		STGS.ReticleDisplay = true;
+		Boot("Level 1");
+		Assert.False(STGS.ReticleDisplay);
+	}
+
+	static AudioSource Playing(string clip)
+	{
+		foreach (GameObject go in Runtime.Objects)
+			foreach (AudioSource source in go.GetComponents<AudioSource>())
+				if (source.clip != null && source.clip.name == clip && source.isPlaying) return source;
+		return null;
+	}
+
+	[Fact]
+	public void PrototypeFinishScreenPlaysAgainOrExits()
+	{
+		Boot("Prototype Finish");
+		Frames(2);
+		Assert.True(Find("Prototype Finish").activeInHierarchy);
+		Click("Button:Play");
+		Assert.Equal("Level 1", Application.loadedLevelName);
+		Boot("Prototype Finish");
+		Frames(2);
+		Click("Button:Exit");
+		Assert.True(Runtime.QuitRequested);
+	}
+
+	[Fact]
+	public void TextAndSimpleStartMenusAnswerTheMouse()
+	{
+		Boot("Level 1");
+		Frames(2);
+		Material play = Find("txt_PLAY").GetComponent<Renderer>().material;
+		Assert.Equal(Color.red, play.color);
+		Find("txt_PLAY").SendMessage("OnMouseEnter");
+		Assert.Equal(new Color(0f, 180f / 255f, 0f), play.color);
+		Find("txt_PLAY").SendMessage("OnMouseExit");
+		Assert.Equal(Color.red, play.color);
+		Find("Quit button").SendMessage("OnMouseUp");
+		Assert.True(Runtime.QuitRequested);
+		Find("txt_PLAY").SendMessage("OnMouseUp");
+		Frames(1);
+		Assert.Equal("Level 1", Application.loadedLevelName);
+		Assert.Null(GameObject.Find("txt_PLAY(Clone)"));
+	}
+
+	[Fact]
+	public void TutorialHintsShowTheHintSizedToItsTextAndFadeOut()
+	{
+		Boot("Level 2");
+		Frames(2);
+		GameObject hint = Find("x#1");
+		hint.SendMessage("OnTriggerEnter", PLAYER.mCollider);
+		Frames(10);
+		UILabel label = Find("Tutorial Hints").GetComponentInChildren<UILabel>();
+		Assert.Equal(LZN.mGamePlayHints_en[1], label.text);
+		Assert.Equal(1f, label.color.a);
+		Vector3 box = label.transform.parent.Find("Background").localScale;
+		Assert.Equal(label.font.CalculatePrintedSize(label.text, true, UIFont.SymbolStyle.None).x * 32f + 60f, box.x, 2);
+		GameObject shown = label.transform.parent.gameObject;
+		Frames(11 * 60);
+		Assert.True(shown == null, "removed after its time");
+		STGS.GameplayHints = false;
+		hint.SendMessage("OnTriggerEnter", PLAYER.mCollider);
+		Frames(2);
+		Assert.Null(Find("Tutorial Hints").GetComponentInChildren<UILabel>());
+	}
+
+	[Fact]
+	public void SoundPlaysThroughThePoolAtItsCategoryVolume()
+	{
+		Boot("Level 1");
+		Frames(2);
+		Assert.Equal(20, Find("FreeAudioSourcePool").transform.childCount);
+		AudioSource ambience = Playing("ambience_dev_1");
+		Assert.True(ambience.loop);
+		// The player lands on the first waypoint, whose sound finishes and goes back to the pool.
+		Frames(10 * 60);
+		Assert.Equal(19, SND.mFreeAudioSourcePoolX.Count);
+		SND.PLAY_CLIP(RES.mWaypointAchieved_1, 0.5f);
+		Find("Slider:VolumeMaster").GetComponent<UISlider>().sliderValue = 0.5f;
+		Assert.Equal(0.5f, ambience.volume, 3);
+		Assert.Equal(0.5f, AudioListener.volume, 3);
+		int free = SND.mFreeAudioSourcePoolX.Count;
+		Frames(5 * 60);
+		Assert.Equal(free + 1, SND.mFreeAudioSourcePoolX.Count);
+		Assert.True(ambience.isPlaying);
+	}
+
+	[Fact]
+	public void SkyDriftsTurnsAndScrolls()
+	{
+		Boot("Level 1");
+		Frames(2);
+		Material lateral = Find("dynLowLatClouds_1").GetComponent<Renderer>().materials[0];
+		Vector2 offset = lateral.GetTextureOffset("_DetailTex");
+		float sun = Find("sun_layer_2").transform.eulerAngles.y, layer = Find("CloudLayer").transform.eulerAngles.y;
+		Frames(120);
+		Assert.NotEqual(offset, lateral.GetTextureOffset("_DetailTex"));
+		Assert.NotEqual(sun, Find("sun_layer_2").transform.eulerAngles.y, 2);
+		Assert.NotEqual(layer, Find("CloudLayer").transform.eulerAngles.y, 2);
+		Assert.Equal(-Time.time * 0.2f, Find("AnimatedClouds").GetComponent<Renderer>().materials[0].GetTextureOffset("_DetailTex").x, 3);
+	}
+
+	[Fact]
+	public void CloudPlanesSpawnAtTheLevelAltitudesAndDriftWithTheWind()
+	{
+		Boot("Level 1");
+		Frames(2);
+		Transform planes = Find("CLOUDPLANES").transform;
+		Assert.Equal(LEVEL.mInitCloudPlaneAltitudes.Length, planes.childCount);
+		List<float> altitudes = new List<float>();
+		foreach (Transform plane in planes) altitudes.Add(plane.localPosition.y);
+		foreach (float altitude in LEVEL.mInitCloudPlaneAltitudes) Assert.Contains(altitude, altitudes);
+		Material first = planes.GetChild(0).GetComponent<Renderer>().materials[0];
+		Vector2 offset = first.GetTextureOffset("_DetailTex");
+		Frames(2);
+		Assert.NotEqual(offset, first.GetTextureOffset("_DetailTex"));
+	}
+}
