@@ -209,7 +209,7 @@ public class CloudPlanes : MonoBehaviour {
 			
 		}//end for
 		
-		LinkedListNode<float> _ABOVE_CloudPlane = (_CloudPlaneNode != null) ? _CloudPlaneNode.Previous : mLevelCloudPlaneAltitudes.First;
+		LinkedListNode<float> _ABOVE_CloudPlane = (_CloudPlaneNode != null) ? _CloudPlaneNode.Previous : mLevelCloudPlaneAltitudes.Last;
 		LinkedListNode<float> _BELOW_CloudPlane = _CloudPlaneNode;
 		
 		// Once we have the our sample cloud planes, we check to make sure that we have at least one cloud, we then proceed to render them

@@ -51,7 +51,13 @@ public class MenuTests : Game
 		Frames(1);
 		Input.Hold(new Dictionary<string, float>());
 		Assert.False(Screen.lockCursor);
+		// A hovered button's look is put back when its screen closes.
+		Transform resume = Find("Button:Resume").transform;
+		resume.localScale = Vector3.one * 1.2f;
+		resume.Find("Background").GetComponent<UIWidget>().color = Color.red;
 		Press("escape");
+		Assert.Equal(Vector3.one, resume.localScale);
+		Assert.Equal(Color.white, resume.Find("Background").GetComponent<UIWidget>().color);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(Screen.lockCursor);
 		Assert.True(File.Exists(Path.Combine(mData, "Settings.ini")));
@@ -207,9 +213,23 @@ public class MenuTests : Game
 		List<float> altitudes = new List<float>();
 		foreach (Transform plane in planes) altitudes.Add(plane.localPosition.y);
 		foreach (float altitude in LEVEL.mInitCloudPlaneAltitudes) Assert.Contains(altitude, altitudes);
+		// Each plane starts with the level's wind.
+		CloudPlane[] spawned = (CloudPlane[])typeof(CloudPlanes).GetField("mCloudPlanes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(LEVEL.mCloudPlanesScript);
+		Assert.NotEqual(Vector2.zero, spawned[0].mWindDirection);
 		Material first = planes.GetChild(0).GetComponent<Renderer>().materials[0];
 		Vector2 offset = first.GetTextureOffset("_DetailTex");
 		Frames(2);
 		Assert.NotEqual(offset, first.GetTextureOffset("_DetailTex"));
+	}
+
+	[Fact]
+	public void CloudPlanesAreRebuiltAroundARespawnBelowThemAll()
+	{
+		Boot("Level 1");
+		Frames(2);
+		// Far below every altitude: the planes within sight above are the three lowest ones.
+		LEVEL.mCloudPlanesScript.SETUP_VISIBLE_CLOUD_PLANES(PLAYER.mTransform.position + Vector3.down * 10000f);
+		Frames(1);
+		Assert.Equal(3, Find("CLOUDPLANES").transform.childCount);
 	}
 }
