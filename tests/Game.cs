@@ -79,6 +79,15 @@ public abstract class Game : IDisposable
 
 	protected GameObject Find(string name) { return Scenes.Find(name); }
 
+	// The source playing the clip, if one is.
+	protected static AudioSource Playing(string clip)
+	{
+		foreach (GameObject go in Runtime.Objects)
+			foreach (AudioSource source in go.GetComponents<AudioSource>())
+				if (source.clip != null && source.clip.name == clip && source.isPlaying) return source;
+		return null;
+	}
+
 	public void Dispose()
 	{
 		Runtime.Reset();

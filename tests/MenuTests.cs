@@ -104,14 +104,6 @@ public class MenuTests : Game
 		Assert.False(STGS.ReticleDisplay);
 	}
 
-	static AudioSource Playing(string clip)
-	{
-		foreach (GameObject go in Runtime.Objects)
-			foreach (AudioSource source in go.GetComponents<AudioSource>())
-				if (source.clip != null && source.clip.name == clip && source.isPlaying) return source;
-		return null;
-	}
-
 	[Fact]
 	public void PrototypeFinishScreenPlaysAgainOrExits()
 	{

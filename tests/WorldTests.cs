@@ -27,14 +27,6 @@ public class WorldTests : Game
 		return inks[colour];
 	}
 
-	static bool Playing(string clip)
-	{
-		foreach (GameObject go in Runtime.Objects)
-			foreach (AudioSource source in go.GetComponents<AudioSource>())
-				if (source.clip != null && source.clip.name == clip && source.isPlaying) return true;
-		return false;
-	}
-
 	[Fact]
 	public void TouchingAWaypointMakesItCurrentSavesAndRespawnsThere()
 	{
@@ -46,7 +38,7 @@ public class WorldTests : Game
 		Assert.Equal(2, second.GetComponent<Waypoint>().mWaypointState);
 		Assert.Equal(1, first.GetComponent<Waypoint>().mWaypointState);
 		Assert.Contains("<mCurrentWaypointName>Waypoint_1</mCurrentWaypointName>", File.ReadAllText(Path.Combine(mData, FILE.GAMESTATE_FILENAME)));
-		Assert.True(Playing("waypoint_achieved_1"));
+		Assert.NotNull(Playing("waypoint_achieved_1"));
 		Frames(20);
 		Assert.Equal(new Color(0f, 1f, 0f, 1f), second.transform.Find("waypoint_beam_ctnr/waypoint_beam").GetComponent<Renderer>().materials[0].GetColor("_TintColor"));
 		Assert.Equal(new Color(1f, 1f, 0f, 1f), first.transform.Find("waypoint_dais").GetComponent<Renderer>().materials[1].GetColor("_TintColor"));
@@ -125,7 +117,7 @@ public class WorldTests : Game
 		Put(blue.transform.position + Vector3.down);
 		Frames(2);
 		Assert.Equal(1, Ink("Blue"));
-		Assert.True(Playing("ink_pickup_1"));
+		Assert.NotNull(Playing("ink_pickup_1"));
 		Frames(60);
 		Assert.True(blue.transform.Find("ink_pickup").localScale.x < 0.1f);
 
