@@ -185,8 +185,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner) { sCoroutines.RemoveAll(co => co.mOwner == (object)owner); }
-
 		static void StepCoroutines()
 		{
 			foreach (Coroutine co in sCoroutines.ToArray())

@@ -103,7 +103,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { ErrorCount++; Console.WriteLine("Error: " + message); }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void LogException(Exception e) { ErrorCount++; Console.WriteLine(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
