@@ -37,7 +37,6 @@ namespace UnityEngine
 		public static bool GetButton(string name) { return Down(sNow, name); }
 		public static bool GetButtonDown(string name) { return Down(sNow, name) && !Down(sBefore, name); }
 		public static bool GetButtonUp(string name) { return !Down(sNow, name) && Down(sBefore, name); }
-		public static bool GetKey(string name) { return GetButton(name); }
 		public static bool GetKeyDown(string name) { return GetButtonDown(name); }
 		public static bool GetKeyUp(string name) { return GetButtonUp(name); }
 		public static bool GetMouseButton(int button) { return GetButton("mouse " + button); }
