@@ -81,6 +81,9 @@ public class LEVEL : MonoBehaviour {
 	public void onSTART_GENERIC_INITIALISATIONS() {	
 		// ~!@ Cache the TrailRenderer reference on the Level Load Start Event
 		mPlayerMovementTrailRenderer = PLAYER.mScript.mMovementTrail.GetComponent<TrailRenderer>();
+		// ~!@ Point the kept menu's trail slider at this level and apply the setting to its trail
+		NGUI.ASSIGN_CONTROL_CALLBACK_OBJECTS();
+		ON_MOVEMENT_TRAIL_SLIDER_CHANGE( STGS.MovementTrail );
 		
 	}
 	

@@ -341,7 +341,7 @@ public class NGUI : MonoBehaviour
         GameObject mLevelOBJ = GameObject.Find("/_LEVEL");
         if (mLevelOBJ == null) { DU.MSGLOG(" !! COULD NOT FIND : '_LEVEL' Object", -5f); }
 
-        UISlider[] sliderCollection = mNGUIMainOBJ.GetComponentsInChildren<UISlider>();
+        UISlider[] sliderCollection = mNGUIMainOBJ.GetComponentsInChildren<UISlider>(true);
         foreach (UISlider mNGUIslider in sliderCollection)
         {
             // Volume sliders report to the SOUND object and the movement trail slider to _LEVEL;

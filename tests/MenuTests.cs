@@ -105,6 +105,23 @@ public class MenuTests : Game
 	}
 
 	[Fact]
+	public void TheTrailSettingReachesALevelLoadedFromTheStartMenu()
+	{
+		Write("Settings.ini", "[Settings]\nlanguage=en\nGameplayHints=True\nReticleDisplay=True\nMovementTrail=0.6\nCRFDirectionAssist=True\nVolumeMaster=1\nVolumeAmbience=1\nVolumeSFX=1\nVolumeMusic=1\n");
+		Boot("Start Menu");
+		Frames(2);
+		Click("Button:Play");
+		Frames(2);
+		Assert.Equal(1.2f, LEVEL.mPlayerMovementTrailRenderer.time, 3);
+		Press("escape");
+		Click("Button:Graphics");
+		Find("Slider:MovementTrail").GetComponent<UISlider>().sliderValue = 0.3f;
+		Assert.Equal(0.6f, LEVEL.mPlayerMovementTrailRenderer.time, 3);
+		Press("escape");
+		Assert.Contains("MovementTrail=0.3", File.ReadAllText(Path.Combine(mData, "Settings.ini")));
+	}
+
+	[Fact]
 	public void PrototypeFinishScreenPlaysAgainOrExits()
 	{
 		Boot("Prototype Finish");
