@@ -232,6 +232,17 @@ public class MenuTests : Game
 	}
 
 	[Fact]
+	public void TheCloudFieldAfterTheFirstLandingStandsWhereARebuildPutsIt()
+	{
+		Boot("Level 1");
+		Frames(240);
+		Transform field = Find("CLOUDPLANES").transform;
+		Vector3 landed = field.position;
+		LEVEL.mCloudPlanesScript.SETUP_VISIBLE_CLOUD_PLANES();
+		Assert.Equal(landed.y, field.position.y, 3);
+	}
+
+	[Fact]
 	public void CloudPlanesAreRebuiltAroundARespawnBelowThemAll()
 	{
 		Boot("Level 1");

@@ -23,14 +23,11 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		public static Object Instantiate(Object original) { return Clone.Of(original); }
+		public static Object Instantiate(Object original) { return Clone.Of(original, null); }
+		// The clone is placed before its Awake runs.
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			Object copy = Clone.Of(original);
-			Transform t = copy is GameObject ? ((GameObject)copy).transform : ((Component)copy).transform;
-			t.position = position;
-			t.rotation = rotation;
-			return copy;
+			return Clone.Of(original, t => { t.position = position; t.rotation = rotation; });
 		}
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
@@ -293,7 +290,7 @@ namespace UnityEngine
 	// references into the copied tree are pointed at the copies, as Unity's Instantiate does.
 	static class Clone
 	{
-		public static Object Of(Object original)
+		public static Object Of(Object original, Action<Transform> place)
 		{
 			GameObject source = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
 			if (source == null) return CopyAsset(original);
@@ -305,6 +302,7 @@ namespace UnityEngine
 			foreach (KeyValuePair<object, object> pair in map)
 				if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
 			copy.name = source.name + "(Clone)";
+			if (place != null) place(copy.transform);
 			Runtime.AwakeTree(copy);
 			return original is GameObject ? copy : (Object)map[original];
 		}
