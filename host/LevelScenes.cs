@@ -179,7 +179,6 @@ public static class LevelScenes
 		foreach (string target in targets)
 		{
 			GameObject button = Obj("Button:" + target, screen);
-			Add<BoxCollider>(button);
 			GameObject background = Obj("Background", button);
 			Add<UISlicedSprite>(background);
 			Add<UILabel>(Obj("Label", button)).text = target;

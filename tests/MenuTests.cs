@@ -32,9 +32,11 @@ public class MenuTests : Game
 	public void EscapeOpensTheMainMenuWithOneTabAtATimeAndClosingSaves()
 	{
 		Boot("Level 1");
-		Frames(2);
+		Frames(240);
 		Press("escape");
 		Assert.Equal(0f, Time.timeScale);
+		// The paused player stays where it landed.
+		Assert.Equal(0f, PLAYER.mTransform.position.y, 2);
 		Assert.False(Screen.lockCursor);
 		Assert.True(Find("General Options").activeInHierarchy);
 		foreach (string tab in new[] { "Graphics", "Difficulty", "Audio", "QUIT" })
