@@ -1704,6 +1704,8 @@ public class PathFinderV01
             if( mCurrentPathObject.mPathPointList != null ) 
                 {
                 PUTIL.SECTOR_PATH_SEGMENT_POINTS( cP.mPathSectorList, pathPointDestinationSectorIndex, finishSectorIndex, mCurrentPathObject.mStart, mCurrentPathObject.mFinish, mCurrentPathObject.mPathPointList );
+                // The segment points stop at the last portal; the path ends at the finish point.
+                mCurrentPathObject.mPathPointList.Add( mCurrentPathObject.mFinish );
                 }
 
             mCurrentPathObject.mCachedPath = cP;

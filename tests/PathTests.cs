@@ -55,6 +55,18 @@ public class PathTests : Game
 	}
 
 	[Fact]
+	public void ARequestServedFromThePathCacheRunsBetweenTheSameMarkers()
+	{
+		GameObject harness = BuildNavmesh();
+		harness.SendMessage("CURRENT_MAIN_DEV_TEST_ACTION");
+		harness.SendMessage("CURRENT_MAIN_DEV_TEST_ACTION");
+		List<Vector3> path = pathFindV01_DEV.mDEV_pathPointList;
+		Vector3[] ends = { path[0], path[path.Count - 1] };
+		Assert.Contains(Find("path_start_marker").transform.position, ends);
+		Assert.Contains(Find("path_finish_marker").transform.position, ends);
+	}
+
+	[Fact]
 	public void GizmosAndSectorOutlinesDrawWithTheirFlagsOn()
 	{
 		GameObject harness = BuildNavmesh();
