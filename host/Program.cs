@@ -79,6 +79,9 @@ public static class Program
 			case "check":
 				Scenes.Find(words[1]).GetComponent<UICheckbox>().isChecked = bool.Parse(words[2]);
 				break;
+			case "active":
+				Scenes.Find(words[1]).SetActive(bool.Parse(words[2]));
+				break;
 			case "load":
 				Application.LoadLevel(words[1]);
 				Runtime.Frame();
@@ -87,7 +90,7 @@ public static class Program
 				Print(Scenes.Find(words[1]));
 				break;
 			default:
-				Console.WriteLine("! commands: frames N [inputs], send OBJECT MESSAGE [ARG], slide OBJECT VALUE, check OBJECT true|false, load SCENE, print OBJECT");
+				Console.WriteLine("! commands: frames N [inputs], send OBJECT MESSAGE [ARG], slide OBJECT VALUE, check OBJECT true|false, active OBJECT true|false, load SCENE, print OBJECT");
 				break;
 		}
 	}
