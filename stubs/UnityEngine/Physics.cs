@@ -302,10 +302,9 @@ namespace UnityEngine
 				foreach (Collider body in bodies)
 				{
 					if (trigger.gameObject == body.gameObject || !Intersects(trigger.bounds, body.bounds)) continue;
-					Vector3 a, b, onSegment, onShape;
+					Vector3 a, b;
 					((CharacterController)body).Segment(out a, out b);
-					trigger.Closest(a, b, out onSegment, out onShape);
-					if ((onSegment - onShape).magnitude <= ((CharacterController)body).WorldRadius) now.Add(new KeyValuePair<Collider, Collider>(trigger, body));
+					if (Overlaps(trigger, a, b, ((CharacterController)body).WorldRadius)) now.Add(new KeyValuePair<Collider, Collider>(trigger, body));
 				}
 			foreach (KeyValuePair<Collider, Collider> pair in now)
 				if (!sTouching.Contains(pair)) Tell(pair, "OnTriggerEnter");

@@ -98,7 +98,6 @@ namespace UnityEngine
 				sPendingLevel = null;
 				foreach (GameObject go in sObjects.ToArray())
 					if (go.transform.parent == null && !go.mKeepOnLoad) DestroyNow(go);
-				int first = sObjects.Count;
 				BuildScene(level);
 				foreach (GameObject go in sObjects.ToArray())
 					if (!go.mDestroyed && go.activeInHierarchy)
