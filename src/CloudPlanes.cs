@@ -212,14 +212,15 @@ public class CloudPlanes : MonoBehaviour {
 		LinkedListNode<float> _ABOVE_CloudPlane = (_CloudPlaneNode != null) ? _CloudPlaneNode.Previous : mLevelCloudPlaneAltitudes.Last;
 		LinkedListNode<float> _BELOW_CloudPlane = _CloudPlaneNode;
 		
-		// Once we have the our sample cloud planes, we check to make sure that we have at least one cloud, we then proceed to render them
-		while ((_ABOVE_CloudPlane != null || _BELOW_CloudPlane != null) && mCloudPlaneCount < mCloudPlanes.Length){
+		// Once we have the our sample cloud planes, we check to make sure that we have at least one cloud, we then proceed to render them.
+		// Each side stops at its first cloud plane beyond the far clipping limit: it stays that side's pointer, for Update to spawn later
+		while (((_ABOVE_CloudPlane != null && _ABOVE_CloudPlane.Value + mTransform.localPosition.y <= mCloudPlaneVisibleDistance) ||
+		        (_BELOW_CloudPlane != null && _BELOW_CloudPlane.Value + mTransform.localPosition.y >= -mCloudPlaneVisibleDistance)) && mCloudPlaneCount < mCloudPlanes.Length){
 			
-			if (_ABOVE_CloudPlane != null){
+			if (_ABOVE_CloudPlane != null && _ABOVE_CloudPlane.Value + mTransform.localPosition.y <= mCloudPlaneVisibleDistance){
 				
 				// if the cloud plane is below the far clipping limit, then fill it (we check this as we are not interested in the distant clouds)
-				if ( (_ABOVE_CloudPlane.Value + mTransform.localPosition.y <= mCloudPlaneVisibleDistance) &&
-					!ADD_VISIBLE_CLOUDPLANE_INSTANCE(_ABOVE_CloudPlane.Value) ){
+				if ( !ADD_VISIBLE_CLOUDPLANE_INSTANCE(_ABOVE_CloudPlane.Value) ){
 					// An add fails only when the array is full. The pointer then stays on this
 					// node, so it remains the next candidate.
 					break;
@@ -229,11 +230,10 @@ public class CloudPlanes : MonoBehaviour {
 			}
 			
 			
-			if (_BELOW_CloudPlane != null){
+			if (_BELOW_CloudPlane != null && _BELOW_CloudPlane.Value + mTransform.localPosition.y >= -mCloudPlaneVisibleDistance){
 				
 				// if the cloud plane is below the far clipping limit, then fill it (we check this as we are not interested in the distant clouds)
-				if ( (_BELOW_CloudPlane.Value + mTransform.localPosition.y >= -mCloudPlaneVisibleDistance) &&  
-				    !ADD_VISIBLE_CLOUDPLANE_INSTANCE(_BELOW_CloudPlane.Value) ){
+				if ( !ADD_VISIBLE_CLOUDPLANE_INSTANCE(_BELOW_CloudPlane.Value) ){
 					break;
 				}
 				
@@ -603,7 +603,7 @@ public class CloudPlanes : MonoBehaviour {
 						}else{
 							
 							if (
-								mCloudPlanes[HIGHEST_CloudPlane_INDEX].mCloudPlane.transform.localPosition.y + mTransform.localPosition.y < 20f
+								(HIGHEST_CloudPlane_INDEX == -1 || mCloudPlanes[HIGHEST_CloudPlane_INDEX].mCloudPlane.transform.localPosition.y + mTransform.localPosition.y < 20f)
 								
 								&&
 								
@@ -650,14 +650,14 @@ public class CloudPlanes : MonoBehaviour {
 						}else{
 							
 							if (
-								mCloudPlanes[LOWEST_CloudPlane_INDEX].mCloudPlane.transform.localPosition.y + mTransform.localPosition.y > -20f
+								(LOWEST_CloudPlane_INDEX == -1 || mCloudPlanes[LOWEST_CloudPlane_INDEX].mCloudPlane.transform.localPosition.y + mTransform.localPosition.y > -20f)
 								
 								&&
 								
 								Random.Range(0.0f, 100.0f) <= LEVEL.mCloudPlaneAltitudeProbability
 								
 								){
-								mLevelCloudPlaneAltitudes.AddFirst(-mTransform.localPosition.y - mCloudPlaneVisibleDistance);
+								mLevelCloudPlaneAltitudes.AddLast(-mTransform.localPosition.y - mCloudPlaneVisibleDistance);
 								ADD_VISIBLE_CLOUDPLANE_INSTANCE(mFreeCloudPlaneIndex, -mTransform.localPosition.y - mCloudPlaneVisibleDistance, 0);
 							
 							}

@@ -22,7 +22,7 @@ public class FILE {
 		{
 			// FileMode.Create truncates an existing save, so no old tail remains after a shorter
 			// write.
-			Stream stream = File.Open(Application.persistentDataPath  + "/"+GAMESTATE_FILENAME, FileMode.Create);
+			using Stream stream = File.Open(Application.persistentDataPath  + "/"+GAMESTATE_FILENAME, FileMode.Create);
 			
 			XmlSerializer xs = new XmlSerializer(typeof(Gamestate));
 			
@@ -47,7 +47,7 @@ public class FILE {
 		if( File.Exists( Application.persistentDataPath + "/"+GAMESTATE_FILENAME) )
 		{
 			
-			Stream stream = File.Open(Application.persistentDataPath +  "/"+GAMESTATE_FILENAME, FileMode.Open);
+			using Stream stream = File.Open(Application.persistentDataPath +  "/"+GAMESTATE_FILENAME, FileMode.Open);
 			
 			XmlReaderSettings zReaderSettings = new XmlReaderSettings();
 			// Any DTD makes reading throw, and with no resolver no external resource is fetched.

@@ -46,7 +46,7 @@ public class FinishScreenEvents : MonoBehaviour {
 	void OnClick ( ) {
 		
 		// Do not process if the target ID is not defined
-		if ( mTargetID == "" || !NGUI.mCurrentFullGUI.activeInHierarchy ) { return; }
+		if ( mTargetID == "" || NGUI.mCurrentFullGUI == null || !NGUI.mCurrentFullGUI.activeInHierarchy ) { return; }
 		
 		// Pass through red to handling switch
 		switch ( mTargetID ) {
@@ -65,8 +65,8 @@ public class FinishScreenEvents : MonoBehaviour {
 				
 				// Close GUI
 				if ( NGUI.mCurrentFullGUI != null ) {
-					// The GUI reference is cleared so later clicks fail the activeInHierarchy
-					// guard at the top.
+					// The GUI reference is cleared so later clicks return at the guard at the
+					// top.
 					NGUI.DEACTIVATE_WIDGET_HIERARCHY( NGUI.mCurrentFullGUI );
 					NGUI.mCurrentFullGUI = null;
 				}

@@ -235,8 +235,8 @@ public class NGUI : MonoBehaviour
         {
             currentAlpha += Time.deltaTime / transitionDuration * alphaDiff;
             // Clamped so an overshoot snaps to the exact target; if the alpha is already at the
-            // target, alphaDiff is 0 and neither test ever passes.
-            if ((alphaDiff < 0f && currentAlpha <= destinationAlpha) || (alphaDiff > 0f && currentAlpha >= destinationAlpha))
+            // target, alphaDiff is 0 and the first test passes at once.
+            if ((alphaDiff <= 0f && currentAlpha <= destinationAlpha) || (alphaDiff > 0f && currentAlpha >= destinationAlpha))
             {
                 currentAlpha = destinationAlpha;
                 alphaAchieved = true;

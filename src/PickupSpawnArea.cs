@@ -147,7 +147,7 @@ public class PickupSpawnArea : MonoBehaviour
 				lPickupSpawnIndex++;
 			}
 			
-			if(lPickupSpawnIndex > lSpawnHardLimit) {
+			if(lPickupSpawnIndex >= lSpawnHardLimit) {
 				DU.MSG(" !! Spawned Pickup amount Hard limit reached: 500 - breaking ( Try using multiple Spawn areas or lower density ).");
 				break;
 			}

@@ -16,7 +16,7 @@ public class RevertAppearance : MonoBehaviour {
         mInitScale = transform.localScale;
         mInitPosition = transform.localPosition;
         if (GetComponent<UIButtonColor>().tweenTarget != null) mUIButtonColorWidget = GetComponent<UIButtonColor>().tweenTarget.GetComponent<UIWidget>();
-        mInitColor = mUIButtonColorWidget.color;
+        if (mUIButtonColorWidget != null) mInitColor = mUIButtonColorWidget.color;
 	}
 
     /// <summary>
@@ -27,9 +27,9 @@ public class RevertAppearance : MonoBehaviour {
     {
         transform.localScale = mInitScale;
         transform.localPosition = mInitPosition;
-        mUIButtonColorWidget.color = mInitColor;
+        if (mUIButtonColorWidget != null) mUIButtonColorWidget.color = mInitColor;
         if (GetComponent<TweenScale>()!=null) GetComponent<TweenScale>().enabled = false;
         if (GetComponent<TweenPosition>()!=null) GetComponent<TweenPosition>().enabled = false;
-        if (GetComponent<UIButtonColor>().tweenTarget.GetComponent<TweenColor>()!=null) GetComponent<UIButtonColor>().tweenTarget.GetComponent<TweenColor>().enabled = false;
+        if (GetComponent<UIButtonColor>().tweenTarget != null && GetComponent<UIButtonColor>().tweenTarget.GetComponent<TweenColor>()!=null) GetComponent<UIButtonColor>().tweenTarget.GetComponent<TweenColor>().enabled = false;
     }
 }

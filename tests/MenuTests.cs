@@ -39,6 +39,13 @@ public class MenuTests : Game
 		Assert.Equal(0f, PLAYER.mTransform.position.y, 2);
 		Assert.False(Screen.lockCursor);
 		Assert.True(Find("General Options").activeInHierarchy);
+		// A button whose colour tween has no target still has its look put back when its tab closes.
+		GameObject plain = new GameObject("Button:Plain");
+		plain.transform.parent = Find("General Options").transform;
+		plain.AddComponent<UIButtonColor>();
+		plain.AddComponent<RevertAppearance>();
+		Frames(1);
+		plain.transform.localScale = Vector3.one * 1.2f;
 		foreach (string tab in new[] { "Graphics", "Difficulty", "Audio", "QUIT" })
 		{
 			Click("Button:" + tab);
@@ -48,6 +55,8 @@ public class MenuTests : Game
 			Assert.Equal(1, shown);
 		}
 		Assert.True(Find("Quit Confirm").activeInHierarchy);
+		Assert.Equal(Vector3.one, plain.transform.localScale);
+		Assert.Equal(0, UnityEngine.Debug.ErrorCount);
 		// A click does not lock the cursor while a menu is open.
 		Input.Hold(new Dictionary<string, float> { { "mouse 0", 1f } });
 		Frames(1);
@@ -253,5 +262,64 @@ public class MenuTests : Game
 		LEVEL.mCloudPlanesScript.SETUP_VISIBLE_CLOUD_PLANES(PLAYER.mTransform.position + Vector3.down * 10000f);
 		Frames(1);
 		Assert.Equal(3, Find("CLOUDPLANES").transform.childCount);
+	}
+
+	// Rebuilds the cloud planes around a respawn that puts the field at the given height.
+	void RebuildCloudsAround(float fieldHeight)
+	{
+		LEVEL.mCloudPlanesScript.SETUP_VISIBLE_CLOUD_PLANES(PLAYER.mTransform.position);
+		float field = Find("CLOUDPLANES").transform.localPosition.y;
+		LEVEL.mCloudPlanesScript.SETUP_VISIBLE_CLOUD_PLANES(PLAYER.mTransform.position + Vector3.up * (field - fieldHeight) / 0.03f);
+	}
+
+	// Sends the player falling fast from the start height, away from the level.
+	void Fall()
+	{
+		PLAYER.mTransform.position = new Vector3(300f, 0f, 300f);
+		PLAYER.mController.mMovementMomentum = new Vector3(0f, -50f, 0f);
+		Frames(1);
+	}
+
+	bool HasPlaneAt(float altitude)
+	{
+		foreach (Transform plane in Find("CLOUDPLANES").transform) if (Mathf.Abs(plane.localPosition.y - altitude) < 0.01f) return true;
+		return false;
+	}
+
+	[Fact]
+	public void CloudPlanesFollowThePlayerUpAndDown()
+	{
+		Boot("Level 1");
+		Frames(240);
+		Fall();
+		// -150 lies just beyond sight below at the rebuild: it spawns once the fall brings it within sight.
+		RebuildCloudsAround(-450.1f);
+		Frames(1);
+		Assert.Equal(3, Find("CLOUDPLANES").transform.childCount);
+		Frames(40);
+		Assert.True(HasPlaneAt(-150f));
+
+		// The last plane passing out of sight above while the player falls ends the field without an error, and so does
+		// the last one below while the player climbs. The planes are rebuilt so that it passes on the second frame; one
+		// rebuild a frame later lets that frame meet the half-second spawn check.
+		Fall();
+		for (int i = 0; i < 40; i++) { RebuildCloudsAround(749.99f); Frames(i == 20 ? 3 : 2); }
+		Fall();
+		for (int i = 0; i < 40; i++)
+		{
+			RebuildCloudsAround(-999.99f);
+			for (int frame = 0; frame < (i == 20 ? 3 : 2); frame++) { PLAYER.mTransform.position += Vector3.up * 6f; Frames(1); }
+		}
+		Assert.Equal(0, UnityEngine.Debug.ErrorCount);
+
+		// A lower altitude made on the way down joins the bottom of the list: a respawn at the start shows the level's planes.
+		LEVEL.mCloudPlaneAltitudeProbability = 100f;
+		Fall();
+		RebuildCloudsAround(130.5f);
+		Frames(40);
+		Assert.Equal(5, Find("CLOUDPLANES").transform.childCount);
+		LEVEL.mCloudPlanesScript.SETUP_VISIBLE_CLOUD_PLANES(LEVEL.mCurrentWaypoint.transform.position);
+		Frames(1);
+		foreach (float altitude in LEVEL.mInitCloudPlaneAltitudes) Assert.True(HasPlaneAt(altitude), "plane at " + altitude);
 	}
 }
