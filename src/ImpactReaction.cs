@@ -63,7 +63,7 @@ public class ImpactReaction : MonoBehaviour
 		}
 		else // - Second Impact Phase ( mImpactPhase < 0.0f )
 		{
-			if( mAccruedImpactMovementDistance < 0.0f ) // - Player has moved backwards past its original position
+			if( mAccruedImpactMovementDistance <= 0.0f ) // - Player has moved back to or past its original position
 			{
 				// The overshoot is taken back, so the object stops at its starting point.
 				mTransform.position -= mImpactDirection * mAccruedImpactMovementDistance;
@@ -86,9 +86,9 @@ public class ImpactReaction : MonoBehaviour
 		
 		ParticleSystem lImpactParticles = lImpactGroundPuff.GetComponent<ParticleSystem>();
 		
-		// Mathf.Log gives 0 at a travel distance of 1 and a negative value below 1, which would
-		// make the puff size negative.
-		lImpactParticles.startSize = ( (collider.bounds.extents.x + collider.bounds.extents.z) / 1.0f ) * Mathf.Log(mCurrentImpactTravelDistance) * 0.2f;
+		// Mathf.Log gives 0 at a travel distance of 1 and a negative value below 1, which is taken
+		// as 0 so the puff size is never negative.
+		lImpactParticles.startSize = ( (collider.bounds.extents.x + collider.bounds.extents.z) / 1.0f ) * Mathf.Max( Mathf.Log(mCurrentImpactTravelDistance), 0.0f ) * 0.2f;
 		
 		Destroy( lImpactGroundPuff, lImpactParticles.duration );
 	}
@@ -100,8 +100,8 @@ public class ImpactReaction : MonoBehaviour
 		mImpactVelocity = PLAYER.mController.mCurrentMovement; // - Store the momentum of the player each time the player changes direction ( the stored velocity is returned by the GetVelocity method while the player is suspended in the collision response state )
 		
 		mImpactSpeed = mImpactVelocity.magnitude;
-		// A zero player movement makes the speed 0, and this division then gives a NaN direction.
-		mImpactDirection = mImpactVelocity / mImpactSpeed;
+		// A zero player movement gives a zero direction, and the object stays where it is.
+		mImpactDirection = mImpactVelocity.normalized;
 		mCurrentImpactTravelDistance = mImpactSpeed * mImpactSpeedTransferScale;
 		
 		mOriginalGameObjectLayer = gameObject.layer;

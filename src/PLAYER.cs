@@ -117,8 +117,10 @@ public class PLAYER : MonoBehaviour {
 
         } else {
             // Leaving the air, releasing the key or rising clears the target so the next fall
-            // searches afresh.
+            // searches afresh, from the player's height.
             mDirectedLanding_currentCollider = null;
+            mDirectedLanding_colliderTestIteration = 1;
+            mDirectedLanding_colliderTestPos.y = mTransform.position.y;
         }
 
 	}

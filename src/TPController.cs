@@ -766,7 +766,7 @@ public class TPController : MonoBehaviour
 		
 		if(_JUMPDBG)DU.MSG(" ** PERFORM JUMP(): mCurrentMovement.y: "+mCurrentMovement.y+" MM: "+mMovementMomentum+" :: Dt: "+Time.deltaTime);
 		
-		if (!mAllowJump)return;
+		if (!mAllowJump){ mJumpInputted = false; return; }
 		
 		
 		if(mLastJumpTime+mJumpRepeatTime > Time.time)return;
@@ -775,6 +775,7 @@ public class TPController : MonoBehaviour
 		// leaves one jump in the air.
 		if(!IS_GROUNDED() && mAirJumpsRemaining <= 0)
 		{
+			mJumpInputted = false;
 			return;
 		}
 		
@@ -1093,6 +1094,9 @@ public class TPController : MonoBehaviour
 	
 	public void ONUPDATE_MOVE_WITH_PLATFORM(){
 		
+		// A destroyed platform carries the player no more.
+		if(mCurrentPlatform == null){ mPlatformMovement = Vector3.zero; return; }
+		
 		// This is the platform's displacement since last frame. The anchor stored in platform
 		// space is carried to where it is now, and the old world position is subtracted.
 		mPlatformMovement = mCurrentPlatform.TransformPoint(mPlatform_activeLocalPoint) - mPlatform_activeGlobalPoint;
@@ -1403,7 +1407,7 @@ public class TPController : MonoBehaviour
 					// The target spot is tested against static geometry. The moving collider,
 					// mobile_unit and Ignore Raycast layers are excluded from that test. If the
 					// spot is blocked, a bounded search is used instead of a direct move.
-					if(Physics.CheckSphere(finalControllerPos+(Vector3.up*mController.height*0.5f), mController.height*0.9f, relocationStaticObjectMask)){
+					if(Physics.CheckSphere(finalControllerPos+(Vector3.up*mController.height*0.5f), mController.radius*0.9f, relocationStaticObjectMask)){
 						
 						COLLISION_CLEAR_LOCATION_CHECK(movingCollider, finalControllerPos, standardNormal, controllerHitPointOffset, colliderDirectionVector, controllerDirectionVector);
 						
@@ -1627,15 +1631,16 @@ public class TPController : MonoBehaviour
 	}
 	
 	private void SuperJump(float height){
-		mCurrentVerticalSpeed = CALCULATE_VERTICAL_JUMP_SPEED(height);
+		mMovementMomentum.y = CALCULATE_VERTICAL_JUMP_SPEED(height);
 		// Clearing the flags makes the next Update treat the character as airborne.
 		mCharacterCollisionFlags = CollisionFlags.None;
 		SendMessage ("JUMP_EXECUTED", SendMessageOptions.DontRequireReceiver);
 	}
 	
 	private void SuperJump(float height, Vector3 jumpVelocity){
-		mCurrentVerticalSpeed = CALCULATE_VERTICAL_JUMP_SPEED(height);
-		mInAirVelocity = jumpVelocity;
+		mMovementMomentum.y = CALCULATE_VERTICAL_JUMP_SPEED(height);
+		mMovementMomentum.x = jumpVelocity.x;
+		mMovementMomentum.z = jumpVelocity.z;
 		mCharacterCollisionFlags = CollisionFlags.None;
 		SendMessage ("JUMP_EXECUTED", SendMessageOptions.DontRequireReceiver);
 	}

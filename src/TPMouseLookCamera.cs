@@ -208,10 +208,10 @@ public class TPMouseLookCamera : MonoBehaviour {
             if (clear == true && PLAYER.mController.mMovingCollidersNearby == true ) {
                 int layerMask = 1 << LayerMask.NameToLayer("Translating_Collider");
                 // The ray starts one unit behind the pivot, so that unit is taken back off the hit
-                // distance.
+                // distance; only a hit nearer than the camera pulls it in.
                 if (Physics.Raycast(calibratedPivotPoint - farToCloserUnitVector3 * 1, farToCloserUnitVector3, out hit, mCurrentCamTravelDistance + raycast_clearance + 600f, layerMask))
                 {
-                    mCurrentCamTravelDistance = hit.distance - 1 - raycast_clearance;
+                    mCurrentCamTravelDistance = Mathf.Min(mCurrentCamTravelDistance, hit.distance - 1 - raycast_clearance);
                 }
             }
 
@@ -288,9 +288,10 @@ public class TPMouseLookCamera : MonoBehaviour {
 	public void INITIALISE() {
         camera_character_clearance_mask = (int)(1 << player.gameObject.layer);
         camera_character_clearance_mask = camera_character_clearance_mask | (1 << (LayerMask.NameToLayer("Ignore Raycast") & 31));
+        camera_character_clearance_mask = camera_character_clearance_mask | (1 << (LayerMask.NameToLayer("Ignore TPCam") & 31));
         camera_character_clearance_mask = ~camera_character_clearance_mask;
         
-        camera_aim_raycast_mask = camera_aim_raycast_mask | (1 << (LayerMask.NameToLayer("Ignore Raycast") & 31));
+        camera_aim_raycast_mask = (1 << (LayerMask.NameToLayer("Ignore Raycast") & 31));
         camera_aim_raycast_mask = ~camera_aim_raycast_mask;
 
         mSmoothFarBasePoint = player.position;

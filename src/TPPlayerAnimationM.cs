@@ -41,7 +41,7 @@ public class TPPlayerAnimationM : MonoBehaviour {
 	}
 	
 	void Update () {
-		float horizontalVelocity = TPControllerM.movement.velocity.magnitude;
+		float horizontalVelocity = new Vector3(TPControllerM.movement.velocity.x, 0f, TPControllerM.movement.velocity.z).magnitude;
 		
 		// Update the locomotion animations
 		if(horizontalVelocity > TPControllerM.movement.mWalkSpeed) {

@@ -74,7 +74,7 @@ public class ThirdPersonMouseLookCamera : MonoBehaviour {
 
 		// Everything except Ignore Raycast; unlike the clearance mask, the player's layer stays
 		// hittable for aiming.
-		camera_aim_raycast_mask = camera_aim_raycast_mask |
+		camera_aim_raycast_mask =
 				1 << LayerMask.NameToLayer( "Ignore Raycast" );
 		camera_aim_raycast_mask = ~ camera_aim_raycast_mask;
 
@@ -297,7 +297,7 @@ public class ThirdPersonMouseLookCamera : MonoBehaviour {
 			1 << LayerMask.NameToLayer( "Ignore Raycast" );
 		camera_character_clearance_mask = ~ camera_character_clearance_mask;
 		
-		camera_aim_raycast_mask = camera_aim_raycast_mask |
+		camera_aim_raycast_mask =
 			1 << LayerMask.NameToLayer( "Ignore Raycast" );
 		camera_aim_raycast_mask = ~ camera_aim_raycast_mask;
 		

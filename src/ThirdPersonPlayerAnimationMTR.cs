@@ -57,13 +57,13 @@ public class ThirdPersonPlayerAnimationMTR : MonoBehaviour {
 		// Above mWalkSpeed the player runs, and above 0.1 the player walks. Otherwise walk and run
 		// fade to zero weight over 0.3 s. Moving also fades out any landing clip that is still
 		// playing.
-		if (characterMotor.movement.velocity.magnitude>characterMotor.movement.mWalkSpeed)
+		if (new Vector3(characterMotor.movement.velocity.x, 0f, characterMotor.movement.velocity.z).magnitude>characterMotor.movement.mWalkSpeed)
 		{
 			animation.CrossFade("run");
 			animation.Blend("fall_land_1",0.0f);
 		}
 		
-		else if (characterMotor.movement.velocity.magnitude > 0.1)
+		else if (new Vector3(characterMotor.movement.velocity.x, 0f, characterMotor.movement.velocity.z).magnitude > 0.1)
 		{
 			animation.CrossFade("walk");
 			animation.Blend("fall_land_1",0.0f);

@@ -57,9 +57,10 @@ public class movingPlatform_1 : MonoBehaviour {
 		if (mRotate && mRotationSpeed > 0f) {
 			float totalTravelSQRDistance = mTravelDistances.sqrMagnitude;
 			// This is the squared distance ratio to the target, 1 at the far end and 0 at the
-			// target. Midway it is 0.25, so z is 0.25 there and 0.5 at both ends.
+			// target. Midway it is 0.25, so z is 0.25 there and 0.5 at both ends. With no travel
+			// the rotation vector is kept as it is.
 			float currentSQRDistance = (mTransform.position - mCurrentTargetPosition).sqrMagnitude / totalTravelSQRDistance;
-			mRotationVector.z = Mathf.Abs(currentSQRDistance - 0.5f) * 1f;
+			if (totalTravelSQRDistance > 0f) mRotationVector.z = Mathf.Abs(currentSQRDistance - 0.5f) * 1f;
 			// Normalising writes back into the field, so x and y are rescaled each frame as z
 			// changes.
 			mRotationVector.Normalize();

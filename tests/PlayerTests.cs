@@ -86,6 +86,25 @@ public class PlayerTests : Game
 		for (int i = 0; i < 300 && !mController.mGrounded; i++) Frames(1);
 		Assert.True(mController.mGrounded);
 		Assert.True(mPlayer.animation.IsPlaying("fall_land_1"));
+		// A press with no air jump left is not kept for the landing.
+		Play(1, "Jump");
+		Frames(5);
+		Play(1, "Jump");
+		Frames(5);
+		Play(1, "Jump");
+		for (int i = 0; i < 300 && !mController.mGrounded; i++) Frames(1);
+		top = ground;
+		for (int i = 0; i < 60; i++) { Frames(1); top = Mathf.Max(top, Position.y); }
+		Assert.Equal(ground, top, 1);
+
+		// A super jump sent by another script launches once.
+		mPlayer.SendMessage("SuperJump", 5f);
+		Frames(10);
+		Assert.True(Position.y > ground + 1f);
+		for (int i = 0; i < 300 && !mController.mGrounded; i++) Frames(1);
+		Frames(60);
+		Assert.True(mController.mGrounded);
+		Assert.Equal(ground, Position.y, 1);
 	}
 
 	[Fact]
@@ -180,8 +199,13 @@ public class PlayerTests : Game
 		mPlayer.transform.position = pusher.transform.position + new Vector3(3f, -1.5f, 0f);
 		Frames(10);
 		float x = Position.x;
-		for (int i = 0; i < 20; i++) { pusher.transform.position += new Vector3(0.3f, 0f, 0f); Frames(1); }
+		// A moving collider far behind the camera does not draw the camera out to it.
+		Transform camera = Camera.main.transform;
+		float near = (camera.position - Position).magnitude, farthest = 0f;
+		LevelScenes.Box("FarMover", null, Position + (camera.position - Position).normalized * 300f, new Vector3(100f, 100f, 100f), Vector3.zero, "Translating_Collider");
+		for (int i = 0; i < 20; i++) { pusher.transform.position += new Vector3(0.3f, 0f, 0f); Frames(1); farthest = Mathf.Max(farthest, (camera.position - Position).magnitude); }
 		Assert.True(Position.x > x + 3f, "pushed from " + x + " to " + Position.x);
+		Assert.True(farthest < near + 10f, "camera from " + near + " to " + farthest);
 
 		// Jumping fast into it: the struck object reacts and goes back.
 		Vector3 home = pusher.transform.position;
@@ -194,6 +218,15 @@ public class PlayerTests : Game
 		Assert.Null(pusher.GetComponent<ImpactReaction>());
 		Assert.True((pusher.transform.position - home).magnitude < 0.01f, "back home: " + pusher.transform.position);
 		Assert.Equal(LayerMask.NameToLayer("Translating_Collider"), pusher.layer);
+
+		// Struck while the player stands still, it stays where it is.
+		Land();
+		pusher = GameObject.Find("Pusher");
+		home = pusher.transform.position;
+		pusher.AddComponent<ImpactReaction>();
+		for (int i = 0; i < 1200 && pusher.GetComponent<ImpactReaction>() != null; i++) Frames(1);
+		Assert.Null(pusher.GetComponent<ImpactReaction>());
+		Assert.Equal(home, pusher.transform.position);
 	}
 
 	[Fact]
@@ -270,6 +303,22 @@ public class PlayerTests : Game
 		GUI.Drawn.Clear();
 		Frames(1);
 		Assert.Empty(GUI.Drawn);
+
+		// Set up again while it runs, it still looks through the Ignore TPCam layer and aims at what it sees.
+		look.INITIALISE();
+		float distance = (camera.position - Position).magnitude;
+		LevelScenes.Box("Veil", null, Vector3.Lerp(Position, camera.position, 0.5f), Vector3.one * 2f, Vector3.zero, "Ignore TPCam");
+		LevelScenes.Box("InSight", null, camera.position + camera.forward * 11f, Vector3.one, Vector3.zero, "Default");
+		Frames(10);
+		Assert.Equal(distance, (camera.position - Position).magnitude, 1);
+		AimsAtWhatItSees(camera, look.aimTarget);
+	}
+
+	static void AimsAtWhatItSees(Transform camera, Transform aimTarget)
+	{
+		RaycastHit hit;
+		Assert.True(Physics.Raycast(camera.position, camera.forward, out hit, Mathf.Infinity, ~(1 << LayerMask.NameToLayer("Ignore Raycast"))));
+		Assert.Equal(hit.distance + 0.05f, (aimTarget.position - camera.position).magnitude, 1);
 	}
 
 	[Fact]
@@ -286,6 +335,11 @@ public class PlayerTests : Game
 		Assert.True(look.angleH > heading);
 		Assert.True((old.transform.position - Position).magnitude < 100f);
 		Assert.True(Screen.lockCursor);
+		// Set up again while it runs, it still aims at what it sees.
+		look.INITIALISE();
+		LevelScenes.Box("InSight", null, old.transform.position + old.transform.forward * 40f, Vector3.one * 4f, Vector3.zero, "Default");
+		Frames(10);
+		AimsAtWhatItSees(old.transform, look.aimTarget);
 	}
 
 	[Fact]
@@ -319,6 +373,15 @@ public class PlayerTests : Game
 		CharacterMotor motor = rig.GetComponent<CharacterMotor>();
 		for (int i = 0; i < 120 && !motor.IsGrounded(); i++) Frames(1);
 		Assert.True(motor.IsGrounded());
+		// Jumping straight up neither walks nor runs, by either animation script alone.
+		foreach (MonoBehaviour other in new MonoBehaviour[] { rig.GetComponent<ThirdPersonPlayerAnimationMTR>(), rig.GetComponent<TPPlayerAnimationM>() })
+		{
+			other.enabled = false;
+			Play(10, "Jump");
+			Assert.Equal(0f, rig.animation["walk"].weight + rig.animation["run"].weight);
+			for (int i = 0; i < 120 && !motor.IsGrounded(); i++) Frames(1);
+			other.enabled = true;
+		}
 		Vector3 start = rig.transform.position;
 		Play(30, "Vertical=1");
 		Assert.True((rig.transform.position - start).magnitude > 3f);

@@ -182,6 +182,15 @@ public class WorldTests : Game
 		Assert.True(platform.position.x - platformStart.x < 20f);
 		Assert.True((mover.position - moverStart).magnitude > 0.5f);
 		Assert.NotEqual(0f, mover.eulerAngles.y, 1);
+
+		// A platform that only turns, with no travel, turns too.
+		movingPlatform_1 turner = LevelScenes.Box("Turner", null, new Vector3(0f, 50f, 200f), Vector3.one, Vector3.zero, "Terrain").AddComponent<movingPlatform_1>();
+		turner.mTranslate = false;
+		turner.mRotate = true;
+		turner.mRotationSpeed = 30f;
+		turner.mRotationVector = Vector3.up;
+		Frames(60);
+		Assert.Equal(30f, turner.transform.eulerAngles.y, 0);
 	}
 
 	[Fact]
