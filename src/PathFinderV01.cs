@@ -1423,7 +1423,7 @@ public class PathFinderV01
         // Skip the first node in our overall sector path as we've just checked that one above explicitly.
         leadingOLNode = currentOLNode.mParentOLNode;
 
-        openListElementV01 nthLeadingOLNode = leadingOLNode; // set everything to leadingOLNode , we just reset nthLeadingOLNode inside the while breaks
+        openListElementV01 nthLeadingOLNode = currentOLNode; // trails leadingOLNode by one node, starting from the node the walk begins at
 
         int DBGX = 0;
         while( leadingOLNode != mStartOLNode ) 
@@ -1606,6 +1606,9 @@ public class PathFinderV01
         else // mPathFindObjectList.Count is not zero, so grab another path to setup processing on below when we exit loop
             {
             mCurrentPathObject = path_ManagerV01.mPathFindObjectList[0];
+            // Set up as the first one was: a game object's request starts where the object is now.
+            mGameObjectRequester = mCurrentPathObject.mTransform != null;
+            if( mGameObjectRequester ) mCurrentPathObject.mStart = mCurrentPathObject.mTransform.position;
             }
         }
 
@@ -2473,7 +2476,7 @@ public class PathFinderV01
 
                     if(Mathf.Abs(skipPathPointItems[si].mPortalMax.x - skipPathPointItems[si].mPortalMin.x) > float.Epsilon ) // x-normal so z-barrier and horizontal test
                         {
-                        pathPortalInset = portalMax.x - portalMin.x  > mBasePortalEdgeOffset ? mBasePortalEdgeOffset : (portalMax.x - portalMin.x)/2 ;
+                        pathPortalInset = skipPathPointItems[si].mPortalMax.x - skipPathPointItems[si].mPortalMin.x  > mBasePortalEdgeOffset ? mBasePortalEdgeOffset : (skipPathPointItems[si].mPortalMax.x - skipPathPointItems[si].mPortalMin.x)/2 ;
                         if( vertical ) 
                             {
                             if( skipPathPointItems[si].mPathPoint.z - skipPathPoint.z != 0 )
@@ -2502,7 +2505,7 @@ public class PathFinderV01
                         }
                     else // z-normal so x-barrier and vertical test
                         {
-							pathPortalInset = portalMax.z - portalMin.z  > mBasePortalEdgeOffset ? mBasePortalEdgeOffset : (portalMax.z - portalMin.z)/2 ;
+							pathPortalInset = skipPathPointItems[si].mPortalMax.z - skipPathPointItems[si].mPortalMin.z  > mBasePortalEdgeOffset ? mBasePortalEdgeOffset : (skipPathPointItems[si].mPortalMax.z - skipPathPointItems[si].mPortalMin.z)/2 ;
                         if( horizontal ) 
                             {
                             if( skipPathPointItems[si].mPathPoint.x - skipPathPoint.x  != 0 ) 

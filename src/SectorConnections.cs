@@ -71,12 +71,11 @@ public static class SectorConnections
     public static void GET_SECTOR_CONNECTIONS( PathSectorV01 sector, ulong sectorStart, 
         SortedDictionary<ulong, PathCellV01> boxingPathCellList )
     {
-        // These values count steps, not cells, and the cast truncates. For example, a width of 2.0
-        // with a resolution of 0.2 can come out as 1.9999 / 0.2 = 9 rather than 10, which is the
-        // rounding hazard the warning above describes. Both loops below use <= to include the far
-        // edge.
-        ulong sectorEndCell = (ulong)( (sector.mMax.x - sector.mMin.x) / sector.mRegion.mSlopeSamplingRes );
-        ulong sectorEndRow = (ulong)( (sector.mMax.z - sector.mMin.z) / sector.mRegion.mSlopeSamplingRes );
+        // These values count steps, not cells, rounded to the nearest step as the warning above
+        // asks: a width of 2.0 with a resolution of 0.2 that comes out as 1.9999 / 0.2 still gives
+        // 10. Both loops below use <= to include the far edge.
+        ulong sectorEndCell = (ulong)( (sector.mMax.x - sector.mMin.x) / sector.mRegion.mSlopeSamplingRes + 0.5f );
+        ulong sectorEndRow = (ulong)( (sector.mMax.z - sector.mMin.z) / sector.mRegion.mSlopeSamplingRes + 0.5f );
         ulong tempStartCell = 0;
         ulong tempEndCell = 0;
         ulong tempStartRow = 0;
@@ -329,8 +328,8 @@ public static class SectorConnections
     public static void CREATE_SECTOR_PORTALS( PathSectorV01 sector, ulong sectorStart,
         SortedDictionary<ulong, PathCellV01> boxingPathCellList )
     {
-        ulong sectorEndCell = (ulong)( (sector.mMax.x - sector.mMin.x) / sector.mRegion.mSlopeSamplingRes );
-        ulong sectorEndRow = (ulong)( (sector.mMax.z - sector.mMin.z) / sector.mRegion.mSlopeSamplingRes );
+        ulong sectorEndCell = (ulong)( (sector.mMax.x - sector.mMin.x) / sector.mRegion.mSlopeSamplingRes + 0.5f );
+        ulong sectorEndRow = (ulong)( (sector.mMax.z - sector.mMin.z) / sector.mRegion.mSlopeSamplingRes + 0.5f );
 
         // When sectorEndRow is 0, sectorEndRow - 1 wraps around as ulong and these end indices
         // overflow.

@@ -123,7 +123,7 @@ public class Unit_Controller : MonoBehaviour
                 {
                     // rotate ONLY IF OTHER UNIT IS + or - 90 - SO THAT UNIT THAT IS STEERING DOESN'T HAVE TO CHANGE
 
-                    if (adjUnitController.mAvoidingCollider != localCollider)
+                    if (adjUnitController.mAvoidingCollider != transform.collider)
                     {
                         mAvoidingCollider = localCollider;
                         // if target unit is close to 90, rotate, not if too close to 180
@@ -704,9 +704,9 @@ public class Unit_Controller : MonoBehaviour
         RaycastHit hit;
        
 
-        // The ray starts 2 units above the old position, not the new one, and reaches 100 down;
-        // with no hit the gravity-lowered y is kept.
-        if (Physics.Raycast(transform.position + (Vector3.up * 2 * NORMAL_TERRAIN_HEIGHT), -Vector3.up, out hit, 100, layerMask))
+        // The ray starts 2 units above the new position and reaches 100 down; with no hit the
+        // gravity-lowered y is kept.
+        if (Physics.Raycast(mCurrentPosition + (Vector3.up * 2 * NORMAL_TERRAIN_HEIGHT), -Vector3.up, out hit, 100, layerMask))
         {
             mCurrentPosition.y = hit.point.y;
         }
@@ -1431,6 +1431,8 @@ public class Unit_Controller : MonoBehaviour
             }   
             mPathSectorList = newSectorList;
             mPathSectorListDirection = newSectorListDirection;
+            mPathSectorListStartIndex = newSectorListStartIndex;
+            mPathSectorListEndIndex = newSectorListEndIndex;
             mPathSectorListIndex = tni;
             mNextUnitSectorIndex = mPathSectorListIndex + mPathSectorListDirection;
             mPathTargetSector = newSectorList[newSectorListEndIndex - newSectorListDirection];

@@ -170,8 +170,8 @@ public static class  path_DEVUTIL {
 			foreach ( PathSectorV01 connectedSector in region.mRegionSectorList2[ index ] . mSectorList ) {
 				
 				// Each pair is drawn once: only toward a sector in a higher-indexed region, or a
-				// higher sector index. A pair in which both sides fail these tests is never drawn.
-				if ( connectedSector.mRegion.mIndex > region.mIndex || connectedSector.mIndex > index ) {	// prevent 2x portal draw		
+				// higher sector index in the same region.
+				if ( connectedSector.mRegion.mIndex > region.mIndex || connectedSector.mRegion.mIndex == region.mIndex && connectedSector.mIndex > index ) {	// prevent 2x portal draw		
 					drawSinglePortal ( region.mRegionSectorList2[ index ], connectedSector );		
 				}
 				

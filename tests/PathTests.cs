@@ -41,6 +41,20 @@ public class PathTests : Game
 	}
 
 	[Fact]
+	public void AFractionalSamplingResolutionLinksTheSameSectors()
+	{
+		Boot("Navmesh");
+		// The scene's low floor, ramp and high floor at a tenth of the size, sampled every 0.2.
+		float angle = Mathf.Atan2(2f, 5f) * Mathf.Rad2Deg;
+		LevelScenes.Box("Low", null, new Vector3(-5f, -0.1f, 0f), new Vector3(10f, 0.2f, 10f), Vector3.zero, "Default");
+		LevelScenes.Box("Ramp", null, new Vector3(2.5f, 1f, 2.5f) - Quaternion.Euler(0f, 0f, angle) * Vector3.up * 0.1f, new Vector3(Mathf.Sqrt(29f), 0.2f, 5f), new Vector3(0f, 0f, angle), "Default");
+		LevelScenes.Box("High", null, new Vector3(10f, 1.9f, 0f), new Vector3(10f, 0.2f, 10f), Vector3.zero, "Default");
+		NavMeshBuilder.BUILD_REGION(new pathRegionV01(new Vector3(-12.5f, -10f, -12.1f), new Vector3(35f, 20f, 33.2f), 0.2f), true);
+		Assert.Equal(3, Sectors().Count);
+		Assert.Equal(4, Sectors().Sum(s => s.mSectorList.Count));
+	}
+
+	[Fact]
 	public void EditorTestsFindAPathBetweenTheMarkersAndLookUpSectors()
 	{
 		GameObject harness = BuildNavmesh();
@@ -198,6 +212,28 @@ public class PathTests : Game
 		PathFindObjectV01 back = new PathFindObjectV01(null, new Vector3(14.5f, 0f, 10.5f), new Vector3(41.5f, 0f, 27.5f), null);
 		Assert.Equal(3, back.REQUEST_PATH(back.mStart, back.mFinish, null, null));
 		Assert.Same(cached, back.mCachedPath);
+
+		// From sector 6 down through 5 and 2, then round the corner into 1: the path crosses the portal into 1
+		// at its inset end toward the turn.
+		PathFindObjectV01 corner = new PathFindObjectV01(null, new Vector3(45f, 0f, 55f), new Vector3(25f, 0f, 5f), new List<Vector3>());
+		Assert.Equal(1, corner.REQUEST_PATH(corner.mStart, corner.mFinish, null, null));
+		path_ManagerV01.mPathFinder.PATHFIND();
+		Assert.Equal(new Vector2(40f, 6f), new Vector2(corner.mPathPointList[1].x, corner.mPathPointList[1].z));
+
+		// A queued request whose object has reached its destination is dropped; the next one starts where its
+		// object is now.
+		SevenSectors();
+		GameObject arrived = new GameObject("arrived"), moved = new GameObject("moved");
+		arrived.transform.position = new Vector3(25f, 0f, 5f);
+		moved.transform.position = new Vector3(5f, 0f, 5f);
+		PathFindObjectV01 first = new PathFindObjectV01(arrived.transform, arrived.transform.position, new Vector3(5f, 0f, 45f), new List<Vector3>());
+		PathFindObjectV01 second = new PathFindObjectV01(moved.transform, moved.transform.position, new Vector3(45f, 0f, 55f), new List<Vector3>());
+		Assert.Equal(1, first.REQUEST_PATH(first.mStart, first.mFinish, null, null));
+		Assert.Equal(1, second.REQUEST_PATH(second.mStart, second.mFinish, null, null));
+		arrived.transform.position = first.mFinish;
+		moved.transform.position = new Vector3(25f, 0f, 5f);
+		path_ManagerV01.mPathFinder.PATHFIND();
+		Assert.True(path_ManagerV01.mCachedPaths.ContainsKey(PUTIL.CACHED_PATH_KEY(0, 1, 0, 6)));
 	}
 
 	[Fact]
