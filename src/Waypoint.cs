@@ -42,13 +42,13 @@ public class Waypoint : MonoBehaviour {
 		if ( LEVEL.mCurrentWaypoint != null && LEVEL.mCurrentWaypoint != gameObject && LEVEL.mCurrentWaypoint.GetComponent<Waypoint>() != null ) {
 			// Demotes the previous current waypoint to state 1 before this one becomes current.
 			LEVEL.mCurrentWaypoint.GetComponent<Waypoint>()	.
-				SET_WAYPOINT_STATE( 1 );
+				SET_WAYPOINT_STATE( CNST.WAYPOINT_ACHIEVED );
 		}
 		
 		// Re-entering the current waypoint skips the save but still plays the sound and dais
 		// animation below.
-		if ( mWaypointState != 2 ) {
-			SET_WAYPOINT_STATE( 2 );
+		if ( mWaypointState != CNST.WAYPOINT_CURRENTACTIVE ) {
+			SET_WAYPOINT_STATE( CNST.WAYPOINT_CURRENTACTIVE );
 			
 			LEVEL.mCurrentWaypoint =						gameObject;
 			APP.mGamestate.mCurrentWaypointName =			LEVEL.mCurrentWaypoint.name;
@@ -68,21 +68,21 @@ public class Waypoint : MonoBehaviour {
 		mWaypointState = state;
 		
 		Color endColor;
-		Color beginColor = new Color( 0.2f, 0.2f, 0.2f, 0.2f );
+		Color transitionDuration = new Color( 0.2f, 0.2f, 0.2f, 0.2f );
 		
 		switch( state ) {
-			case 2:		endColor = new Color( 0f, 1f, 0f, 1f );	break;
-			case 1:		endColor = new Color( 1f, 1f, 0f, 1f );	break;
+			case CNST.WAYPOINT_CURRENTACTIVE:	endColor = new Color( 0f, 1f, 0f, 1f );	break;
+			case CNST.WAYPOINT_ACHIEVED:		endColor = new Color( 1f, 1f, 0f, 1f );	break;
 			default:	endColor = new Color( 1f, 1f, 1f, 1f );	break;
 		}
 		
 		if ( mWaypointBeam != null ) {
 			// The beam tints material 0 and the dais material 1; both must have a _TintColor
 			// property.
-			StartCoroutine(	LIB.TRANSITION_MATERIAL_COLOR_OVERTIME(	mWaypointBeam.renderer.materials[0],	"_TintColor",	endColor,	beginColor,	0f	) );
+			StartCoroutine(	LIB.TRANSITION_MATERIAL_COLOR_OVERTIME(	mWaypointBeam.renderer.materials[0],	"_TintColor",	endColor,	transitionDuration,	0f	) );
 		}
 		if ( mWaypointDais != null ) {
-			StartCoroutine(	LIB.TRANSITION_MATERIAL_COLOR_OVERTIME(	mWaypointDais.renderer.materials[1],	"_TintColor",	endColor,	beginColor,	0f	) );
+			StartCoroutine(	LIB.TRANSITION_MATERIAL_COLOR_OVERTIME(	mWaypointDais.renderer.materials[1],	"_TintColor",	endColor,	transitionDuration,	0f	) );
 		}
 	}
 	
