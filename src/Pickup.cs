@@ -10,7 +10,7 @@ public class Pickup : MonoBehaviour
 	
 	private bool mPickUpCollected = false;
 	
-	private void Awake() {;
+	private void Awake() {
 		INITIALISE_CHILD_OBJECT_REFERENCES();
 	}
 	
@@ -23,7 +23,7 @@ public class Pickup : MonoBehaviour
 		if( mPickUpCollected == false ) {
 			mPickUpCollected = true;
 			
-			SND.PLAY_CLIP( mPickAudio_PFB, 0.15f, 0 );
+			SND.PLAY_CLIP( mPickAudio_PFB, 0.15f, SND.AUDIOCAT_SFX );
 			
 			StartCoroutine(ShrinkDestroyPickup(0.5f));
 			

@@ -15,7 +15,7 @@ public class PickupFollow : MonoBehaviour {
 	private Vector3 mPlayerPickupVector = new Vector3( 0.0f, 0.0f, 0.0f );
 	private float mPlayerPickupDistanceSQR = Mathf.Infinity;
 	
-	private void Awake() {;
+	private void Awake() {
 		INITIALISE_REFERENCES();
 	}
 	

@@ -27,7 +27,7 @@ public class SND : MonoBehaviour {
 	/// </summary>
 	private float mAudioSourceManage_lastTime 		= 0;
 	private int mInitAudioSourceNumber 				= 20; //initial free_pool size
-	private float mmAudioSourceManage_interval 		= 0.5f;
+	private float mAudioSourceManage_interval 		= 0.5f;
 	private static float mMasterVolume 				= 1.0f;
 	private static float[] mAudioCategoryVolumes = {1.0f, 1.0f, 1.0f};
 	
@@ -44,7 +44,7 @@ public class SND : MonoBehaviour {
 	}
 	
 	void Update () {
-		if (Time.time - mAudioSourceManage_lastTime > mmAudioSourceManage_interval) {
+		if (Time.time - mAudioSourceManage_lastTime > mAudioSourceManage_interval) {
 			MANAGE_AUDIOSOURCES();
 		}
 	}
@@ -189,7 +189,7 @@ public struct AudioSourceExt {
 	public AudioSourceExt (AudioSource audioSource) {
 		mAudioSource = audioSource;
 		mBaseVolume = 1.0f;
-		mAudioCategory = 0;
+		mAudioCategory = SND.AUDIOCAT_SFX;
 	}
 
 	public AudioSourceExt (AudioSource audioSource, float defaultVolume, int audioCategory) {
@@ -204,7 +204,7 @@ public struct AudioSourceExt {
 	/// </summary>
 	public AudioSourceExt RESET () {
 		mBaseVolume = 1.0f;
-		mAudioCategory = 0;
+		mAudioCategory = SND.AUDIOCAT_SFX;
 		mAudioSource.Stop();
 		mAudioSource.volume = 1.0f;
 		mAudioSource.pitch = 1.0f;
