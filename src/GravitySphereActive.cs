@@ -77,8 +77,8 @@ public class GravitySphereActive : MonoBehaviour // - Attracts player within its
 		
 		// Requires a GravitySphereTrigger on the same object; a radius of 10 gives 11^2 = 121
 		// squared units of attraction range.
-		float mColliderTriggerRadius = GetComponent<GravitySphereTrigger>().mColliderTriggerRadius + 1.0f;
-		mAttractionRadiusSquared = mColliderTriggerRadius * mColliderTriggerRadius;
+		float lAttractionRadius = GetComponent<GravitySphereTrigger>().mColliderTriggerRadius + 1.0f;
+		mAttractionRadiusSquared = lAttractionRadius * lAttractionRadius;
 	}
 	
 	private void OnTriggerExit( Collider triggeringCollider )

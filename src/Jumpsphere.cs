@@ -5,7 +5,7 @@ using UnityEngine;
 public class Jumpsphere : MonoBehaviour
 {
 	private GameObject mJumpsphereSurface = null;
-	private ColliderProperties mJumpshpereColliderProperties = null;
+	private ColliderProperties mJumpsphereColliderProperties = null;
 	private ParticleSystem mJumpsphereMagnitudeParticles = null;
 	
 	private void Start()
@@ -17,13 +17,13 @@ public class Jumpsphere : MonoBehaviour
 	private void INITIALISE_PROPERTIES()
 	{
 		// Throws if no child named "jumpsphere_active_surface" exists.
-		mJumpshpereColliderProperties = mJumpsphereSurface.GetComponent<ColliderProperties>();
+		mJumpsphereColliderProperties = mJumpsphereSurface.GetComponent<ColliderProperties>();
 		
-		if( mJumpsphereMagnitudeParticles != null && mJumpshpereColliderProperties != null )
+		if( mJumpsphereMagnitudeParticles != null && mJumpsphereColliderProperties != null )
 		{
 			// The square root of the average of the two direction scales keeps the momentum equal
 			// to the force when both scales are 1.
-			float lMomentum = mJumpshpereColliderProperties.mResponsiveForceMagnitude * Mathf.Sqrt((mJumpshpereColliderProperties.mResponsiveForceDirection_verticalScale + mJumpshpereColliderProperties.mResponsiveForceDirection_lateralScale) / 2.0f);
+			float lMomentum = mJumpsphereColliderProperties.mResponsiveForceMagnitude * Mathf.Sqrt((mJumpsphereColliderProperties.mResponsiveForceDirection_verticalScale + mJumpsphereColliderProperties.mResponsiveForceDirection_lateralScale) / 2.0f);
 			// Example: a momentum of 50 gives Pow(1, 1.1) * 0.35 = 0.35 particles per second.
 			mJumpsphereMagnitudeParticles.emissionRate = Mathf.Pow( lMomentum / 50.0f, 1.1f ) * 0.35f;
 		}

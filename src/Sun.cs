@@ -11,7 +11,7 @@ public class Sun : MonoBehaviour
 	Color mSunLayer2Color;
 	float mSunCross1RotationSpeed = 2f;
 	float mSunCross1AlphaTransition = 0.1f;
-	float mSunLayerAlphaTransition = 0.2f;
+	float mSunLayer2AlphaTransition = 0.2f;
 	float mSunLayer2RotationSpeed = 3f;
 	
 	void Start()
@@ -28,8 +28,8 @@ public class Sun : MonoBehaviour
             // The direction flips only when alpha is at or past a bound while still moving
             // outward, so it cannot flip again before re-entering the range. Alpha may overshoot
             // by one frame's step.
-            if (((mSunLayer2Color.a >= 1f) && (mSunLayerAlphaTransition > 0f)) || ((mSunLayer2Color.a <= 0f) && (mSunLayerAlphaTransition < 0f))) mSunLayerAlphaTransition *= -1f;	// REVERSE
-            mSunLayer2Color.a += (mSunLayerAlphaTransition * Time.deltaTime);
+            if (((mSunLayer2Color.a >= 1f) && (mSunLayer2AlphaTransition > 0f)) || ((mSunLayer2Color.a <= 0f) && (mSunLayer2AlphaTransition < 0f))) mSunLayer2AlphaTransition *= -1f;	// REVERSE
+            mSunLayer2Color.a += (mSunLayer2AlphaTransition * Time.deltaTime);
             // Accessing renderer.materials gives per-object material instances, so the pulse does
             // not affect other objects that share the asset.
             mSunLayer2.renderer.materials[0].SetColor("_Color", mSunLayer2Color);
