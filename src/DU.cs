@@ -10,7 +10,7 @@ public static class DU {
 	/// Only messages with a priority of 5000 or more are logged. Lower priorities are dropped.
 	/// </summary>
 	public static void MSG (string message, string functionName, string prefix, float priority) {
-		if (priority >= 5000f) {
+		if (priority >= CNST.DBG_MSG_MEDIUM) {
 			Debug.Log(prefix + message + " :: " + functionName + "()\n");
 		}
 	}

@@ -151,7 +151,7 @@ public class FILE {
 			
 			// Adding or removing an STGS field makes an older file ignored whole, e.g. 5 fields
 			// need exactly 6 lines.
-			if((int)(zDataSourceLines.Length-1) != (int)zFields.Length)
+			if(zDataSourceLines.Length-1 != zFields.Length)
 			{
 				return false;
 			}
