@@ -85,7 +85,7 @@ public class CloudPlanes : MonoBehaviour {
 	/// <summary>
 	/// A player who climbs 100 units moves the field down 3 units.
 	/// </summary>
-	private float mCloudPlanesVerticalMovementeSpeed = 0.03f; // cloud movement relative to the player
+	private float mCloudPlanesVerticalMovementSpeed = 0.03f; // cloud movement relative to the player
 	private Vector3 mPlayerMovementDelta;		// finds the amount of movement the player has made
 	/// <summary>
 	/// The z scale is -altitude * 0.6. A plane 100 above gets -60, and a plane 100 below gets 60.
@@ -109,8 +109,8 @@ public class CloudPlanes : MonoBehaviour {
 	/// Each pointer holds the next altitude on its side that has not been spawned yet. Null means
 	/// that side of the list is used up.
 	/// </summary>
-	private LinkedListNode<float> mUpperCloudPlaneAltitudePointer; // This pointer will be used to keep track which cloud pla the player went to of the level above the player
-	private LinkedListNode<float> mLowerCloudPlaneAltitudePointer; // This pointer will be used to keep track which cloud pla the player went to of the level below the player
+	private LinkedListNode<float> mUpperCloudPlaneAltitudePointer; // This pointer will be used to keep track which cloud plane the player went to of the level above the player
+	private LinkedListNode<float> mLowerCloudPlaneAltitudePointer; // This pointer will be used to keep track which cloud plane the player went to of the level below the player
 	
 	/// <summary>
 	/// This starts at 0, so the first spawn check runs on the first update.
@@ -161,7 +161,7 @@ public class CloudPlanes : MonoBehaviour {
 			return;
 		
 		// calculate how much, in altitude we need to move the cloud planes in order to reposition them for the target player position
-		mCloudPlanesLocalPosition.y =  -(playerTargetPosition.y - mPlayerInitialPosition.y) * mCloudPlanesVerticalMovementeSpeed;
+		mCloudPlanesLocalPosition.y =  -(playerTargetPosition.y - mPlayerInitialPosition.y) * mCloudPlanesVerticalMovementSpeed;
 		// A target 200 above the start gives a field y of -6. This matches what Update reaches by
 		// adding up the player's movement at a respawn scale of 1.
 		mTransform.localPosition = mCloudPlanesLocalPosition;
@@ -375,7 +375,7 @@ public class CloudPlanes : MonoBehaviour {
 			
 			
 			// The last empty slot found in the scan becomes the free index.
-			if (mCloudPlanes[CloudPlaneIndex] == null){ // if the cloud plane isn't available, make it the new pla cloud pla available
+			if (mCloudPlanes[CloudPlaneIndex] == null){ // if the cloud plane isn't available, make it the new cloud plane available
 				mFreeCloudPlaneIndex = CloudPlaneIndex;
 				continue;
 			}
@@ -495,7 +495,7 @@ public class CloudPlanes : MonoBehaviour {
 						// The step is Time.deltaTime * mWindChangeSpeed. At 60 fps and a speed of
 						// 0.1 that is about 0.0017 of the remaining gap per frame, so the
 						// direction approaches the target gradually.
-						mCloudPlanes[CloudPlaneIndex].mWindDirection = (Vector2)
+						mCloudPlanes[CloudPlaneIndex].mWindDirection =
 							Vector3.Lerp(mCloudPlanes[CloudPlaneIndex].mWindDirection, mCloudPlanes[CloudPlaneIndex].mNewWindDirection,
 						             	 Time.deltaTime * mCloudPlanes[CloudPlaneIndex].mWindChangeSpeed);
 						
@@ -518,7 +518,7 @@ public class CloudPlanes : MonoBehaviour {
 																	mCloudPlanes[CloudPlaneIndex].mWindSpeed * Time.deltaTime;
 				
 				
-				// move the texture according to the player's movement. The further away the cloud pla is, the less it moves
+				// move the texture according to the player's movement. The further away the cloud plane is, the less it moves
 				mCloudPlanes[CloudPlaneIndex].mTextureOffset.x += mPlayerMovementDelta.x * (mCloudPlaneVisibleDistance - altitude_ABS)* -0.0000001f;
 				// The player's x and z movement shift the texture x and y. Example: moving 10
 				// units with a plane 100 away gives 10 * 500 * -1e-7 = -0.0005.
@@ -546,19 +546,19 @@ public class CloudPlanes : MonoBehaviour {
 		if (mCloudPlaneVerticalMovement){
 			
 			// A climb of 10 units moves the field down 0.3 when the respawn scale is 1.
-			mCloudPlanesLocalPosition.y -= mPlayerMovementDelta.y * mCloudPlanesVerticalMovementeSpeed * mPlayerRespawn_cloudPlaneVerticalSpeedScale;
+			mCloudPlanesLocalPosition.y -= mPlayerMovementDelta.y * mCloudPlanesVerticalMovementSpeed * mPlayerRespawn_cloudPlaneVerticalSpeedScale;
 			mTransform.localPosition = mCloudPlanesLocalPosition;
 			
 			// We then check if we can fill any of the free entries, if we are above the camera limits.
 			// We only do this if there are actually free entries awaiting.
-			// Like before, the player velocity will dictate the cloud pla type that must be instantiated
+			// Like before, the player velocity will dictate the cloud plane type that must be instantiated
 			if (Time.time > mNewCloudPlaneInstantionCheckTime){
 				 
 				
 				// This check runs at most twice per second.
 				mNewCloudPlaneInstantionCheckTime = Time.time + 0.5f; // only update every half a second, nothings changes too fast
 				
-				// if we haven't hit the upper bounds of the array then instantiate the pla that is next in the array
+				// if we haven't hit the upper bounds of the array then instantiate the plane that is next in the array
 				if (mFreeCloudPlaneIndex >= 0 && mFreeCloudPlaneIndex < mCloudPlanes.Length && mCloudPlanes[mFreeCloudPlaneIndex] == null){
 					
 					// In here we get which direction the player is travelling and then we
@@ -666,7 +666,7 @@ public class CloudPlanes : MonoBehaviour {
 					}
 						
 							
-				}else{ // unset free cloud pla index so that we can resume this process
+				}else{ // unset free cloud plane index so that we can resume this process
 					
 					// Clearing the free index means the next scan has to find a free slot again.
 					mFreeCloudPlaneIndex = -1;
