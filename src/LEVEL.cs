@@ -180,7 +180,7 @@ public class LEVEL : MonoBehaviour {
 	
 	public void INITIALISE_REFERENCES() {
 		
-		GameObject playerCharacterObject = null;
+		GameObject skyObject = null;
 		
 		mLevel =				this;
 		mLevelName =			Application.loadedLevelName;
@@ -188,19 +188,19 @@ public class LEVEL : MonoBehaviour {
 		// Throws if the Main Camera object is missing under the root.
 		mMainCamera =			GameObject.Find( "/"+mRootGameObjectName+"/Main Camera" ).camera;
 		
-		playerCharacterObject = GameObject.Find( "/" + mRootGameObjectName + "/SKY" );
-		if ( playerCharacterObject != null ) {
-			mSky = playerCharacterObject.transform;
+		skyObject = GameObject.Find( "/" + mRootGameObjectName + "/SKY" );
+		if ( skyObject != null ) {
+			mSky = skyObject.transform;
 			
-			playerCharacterObject = GameObject.Find( "/" + mRootGameObjectName + "/SKY/SUN" );
-			if ( playerCharacterObject != null ) {
-				mSun = playerCharacterObject.transform;
+			skyObject = GameObject.Find( "/" + mRootGameObjectName + "/SKY/SUN" );
+			if ( skyObject != null ) {
+				mSun = skyObject.transform;
 			}
 			else { DU.MSGLOG( " !! WRN: Could not find the 'Sun Holder' Object: /" + mRootGameObjectName + "/SKY/SUN" ); }
 			
-			playerCharacterObject = GameObject.Find( "/" + mRootGameObjectName + "/SKY/CLOUDPLANES" );
-			if ( playerCharacterObject != null ) {
-				mCloudPlanesScript = playerCharacterObject.GetComponent<CloudPlanes>();
+			skyObject = GameObject.Find( "/" + mRootGameObjectName + "/SKY/CLOUDPLANES" );
+			if ( skyObject != null ) {
+				mCloudPlanesScript = skyObject.GetComponent<CloudPlanes>();
 			}
 			else { DU.MSGLOG( " !! WRN: Could not find the 'Cloud Planes' Object: /" + mRootGameObjectName + "/SKY/CLOUDPLANES" ); }
 			
