@@ -69,7 +69,7 @@ public class PickupFollow : MonoBehaviour {
 		
 		SphereCollider _sphereCollider = null;
 		// This is an assignment used as the condition; with no SphereCollider the range stays 0,
-		// and the division on line 554 is then undefined.
+		// and the division in Update is then undefined.
 		if(_sphereCollider = GetComponent<SphereCollider>()) {
 		mFollowingRangeSQR = _sphereCollider.radius * _sphereCollider.radius;
 		}

@@ -41,18 +41,18 @@ public class PickupSpawnArea : MonoBehaviour
 		
 		int lSpawnHardLimit = 500; // - Execution breaker limit
 		
-		Vector3 mMeshSize = lMeshFilter.sharedMesh.bounds.size;
+		Vector3 lMeshSize = lMeshFilter.sharedMesh.bounds.size;
 		
-		mMeshSize.x *= mTransform.lossyScale.x;
-		mMeshSize.y *= mTransform.lossyScale.y;
-		mMeshSize.z *= mTransform.lossyScale.z;
+		lMeshSize.x *= mTransform.lossyScale.x;
+		lMeshSize.y *= mTransform.lossyScale.y;
+		lMeshSize.z *= mTransform.lossyScale.z;
 		
 		int lColumns = 1;
 		int lRows = 1;
 		
 		// Example: a 10-wide area at density 0.5 gives 5 columns, with a minimum of 1.
-		lColumns = Mathf.Max( ( int ) ( mMeshSize.x * mSpawnDensity ), 1 ) ;
-		lRows = Mathf.Max( ( int ) ( mMeshSize.z * mSpawnDensity ), 1 );
+		lColumns = Mathf.Max( ( int ) ( lMeshSize.x * mSpawnDensity ), 1 ) ;
+		lRows = Mathf.Max( ( int ) ( lMeshSize.z * mSpawnDensity ), 1 );
 		
 		// - Either spawn the specified amount, or the maximum amount possible - The limitor is supplied by the mSpawnDensity member
 		if( mSpawnMaximumAmount == false )
@@ -69,11 +69,11 @@ public class PickupSpawnArea : MonoBehaviour
 		
 		// Dividing by lossyScale gives cell sizes in local units, because the points are placed
 		// through TransformPoint.
-		float mWidth = mMeshSize.x / lColumns / mTransform.lossyScale.x;
-		float mDepth = mMeshSize.z / lRows / mTransform.lossyScale.z;
+		float lWidth = lMeshSize.x / lColumns / mTransform.lossyScale.x;
+		float lDepth = lMeshSize.z / lRows / mTransform.lossyScale.z;
 		
-		float mXOffset = mWidth * mSpawnCellRandomOffset;
-		float mZOffset = mDepth * mSpawnCellRandomOffset;
+		float lXOffset = lWidth * mSpawnCellRandomOffset;
+		float lZOffset = lDepth * mSpawnCellRandomOffset;
 		
 		// - Two dimensional array of available cell matrix values stored as a linear container class
 		int lCellsSize = 0;
@@ -85,8 +85,8 @@ public class PickupSpawnArea : MonoBehaviour
 			lCellCollection.Add(new List<int>());
 			for(int lRowCounter = 0; lRowCounter < lRows; lRowCounter++)
 			{
-				// Each cell id is column + row * columns, and lines 694-695 decode it back into a
-				// centred column and row.
+				// Each cell id is column + row * columns, and lCellX and lCellZ below decode it back
+				// into a centred column and row.
 				lCellCollection[lColumnCounter].Add(lColumnCounter + lRowCounter * lColumns);
 				lCellsSize++;
 			}
@@ -122,8 +122,8 @@ public class PickupSpawnArea : MonoBehaviour
 			float lCellX = lCell % lColumns + 0.5f - lColumns / 2.0f;
 			float lCellZ = lCell / lColumns + 0.5f - lRows / 2.0f;
 			
-			float lPosX = lCellX * mWidth + UnityEngine.Random.Range(-mXOffset, mXOffset);
-			float lPosZ = lCellZ * mDepth + UnityEngine.Random.Range(-mZOffset, mZOffset);	
+			float lPosX = lCellX * lWidth + UnityEngine.Random.Range(-lXOffset, lXOffset);
+			float lPosZ = lCellZ * lDepth + UnityEngine.Random.Range(-lZOffset, lZOffset);	
 			
 			// - Raycast pickup position down to the ground
 			float lStartHeight = lMeshFilter.sharedMesh.bounds.center.y + lMeshFilter.sharedMesh.bounds.extents.y;
