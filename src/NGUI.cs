@@ -82,8 +82,8 @@ public class NGUI : MonoBehaviour
             {
                 // Screens are located by exact object name; renaming any of these objects leaves
                 // its reference null.
-                Transform[] mTransformCollection = mNGUIMain.GetComponentsInChildren<Transform>();
-                foreach (Transform t in mTransformCollection)
+                Transform[] transformCollection = mNGUIMain.GetComponentsInChildren<Transform>();
+                foreach (Transform t in transformCollection)
                 {
                     if (t.name == "Main Panel") mMainPanel = t.gameObject;
                     if (t.name == "Tutorial Hints") mTutorialHints_OBJ = t.gameObject;
@@ -126,9 +126,9 @@ public class NGUI : MonoBehaviour
         if (mFinishScreen_OBJ != null) mFinishScreen_OBJ.SetActive(false);
         if (mStartMenuGUI_OBJ != null) mStartMenuGUI_OBJ.SetActive(false);
         if (mPrototypeFinishGUI_OBJ != null) mPrototypeFinishGUI_OBJ.SetActive(false);
-        foreach (GameObject mMainMenuOptionWindow in mMainMenuOptionWindows)
+        foreach (GameObject mainMenuOptionWindow in mMainMenuOptionWindows)
         {
-            if (mMainMenuOptionWindow != null) mMainMenuOptionWindow.SetActive(false);
+            if (mainMenuOptionWindow != null) mainMenuOptionWindow.SetActive(false);
         }
 
     }
@@ -259,39 +259,39 @@ public class NGUI : MonoBehaviour
     /// </summary>
     public static void SYNCH_SETTINGS_CONTROLS()
     {
-        GameObject mNGUIMainOBJ = GameObject.Find("/_APP/NGUI - MAIN");
+        GameObject nguiMainObject = GameObject.Find("/_APP/NGUI - MAIN");
 
-        UICheckbox[] checkboxCollection = mNGUIMainOBJ.GetComponentsInChildren<UICheckbox>();
-        Dictionary<string, UICheckbox> mNGCheckboxes = new Dictionary<string, UICheckbox>();
-        foreach (UICheckbox mNGUICheckbox in checkboxCollection)
+        UICheckbox[] checkboxCollection = nguiMainObject.GetComponentsInChildren<UICheckbox>();
+        Dictionary<string, UICheckbox> checkboxes = new Dictionary<string, UICheckbox>();
+        foreach (UICheckbox checkbox in checkboxCollection)
         {
             // Two checkboxes with the same suffix make Dictionary.Add throw; names shorter than
             // the prefix make Substring throw.
-            mNGCheckboxes.Add(mNGUICheckbox.gameObject.name.Substring(6), mNGUICheckbox);
+            checkboxes.Add(checkbox.gameObject.name.Substring(6), checkbox);
         }
 
-        UISlider[] sliderCollection = mNGUIMainOBJ.GetComponentsInChildren<UISlider>();
-        Dictionary<string, UISlider> mNGSliders = new Dictionary<string, UISlider>();
-        foreach (UISlider mNGUISlider in sliderCollection)
+        UISlider[] sliderCollection = nguiMainObject.GetComponentsInChildren<UISlider>();
+        Dictionary<string, UISlider> sliders = new Dictionary<string, UISlider>();
+        foreach (UISlider slider in sliderCollection)
         {
-            mNGSliders.Add(mNGUISlider.gameObject.name.Substring(7), mNGUISlider);
+            sliders.Add(slider.gameObject.name.Substring(7), slider);
         }
         Type appSettingsType = typeof(STGS);
         FieldInfo[] appSettingsFields = appSettingsType.GetFields(BindingFlags.Public | BindingFlags.Static);
 
         foreach (FieldInfo appSettingsField in appSettingsFields)
         {
-            if (mNGCheckboxes.ContainsKey(appSettingsField.Name))
+            if (checkboxes.ContainsKey(appSettingsField.Name))
             {
                 // Booleans are matched through their string form "True".
-                mNGCheckboxes[appSettingsField.Name].isChecked = appSettingsField.GetValue(null).ToString() == "True" ? true : false;
+                checkboxes[appSettingsField.Name].isChecked = appSettingsField.GetValue(null).ToString() == "True" ? true : false;
             }
-            else if (mNGSliders.ContainsKey(appSettingsField.Name))
+            else if (sliders.ContainsKey(appSettingsField.Name))
             {
-                mNGSliders[appSettingsField.Name].sliderValue = (float.Parse(appSettingsField.GetValue(null).ToString()));
+                sliders[appSettingsField.Name].sliderValue = (float.Parse(appSettingsField.GetValue(null).ToString()));
                 // Sliders also forward the value to their receiver so settings such as volume take
                 // effect immediately.
-                mNGSliders[appSettingsField.Name].eventReceiver.SendMessage(mNGSliders[appSettingsField.Name].functionName, (float.Parse(appSettingsField.GetValue(null).ToString())), SendMessageOptions.DontRequireReceiver);
+                sliders[appSettingsField.Name].eventReceiver.SendMessage(sliders[appSettingsField.Name].functionName, (float.Parse(appSettingsField.GetValue(null).ToString())), SendMessageOptions.DontRequireReceiver);
             }
         }
     }
@@ -302,17 +302,17 @@ public class NGUI : MonoBehaviour
     public static void SET_DEFAULT_SETTINGS(string settingsGroup, GameObject controlsParent)
     {
         UICheckbox[] checkboxCollection = controlsParent.GetComponentsInChildren<UICheckbox>();
-        Dictionary<string, UICheckbox> mNGCheckboxes = new Dictionary<string, UICheckbox>();
-        foreach (UICheckbox mNGUICheckbox in checkboxCollection)
+        Dictionary<string, UICheckbox> checkboxes = new Dictionary<string, UICheckbox>();
+        foreach (UICheckbox checkbox in checkboxCollection)
         {
-            mNGCheckboxes.Add(mNGUICheckbox.gameObject.name.Substring(6), mNGUICheckbox);
+            checkboxes.Add(checkbox.gameObject.name.Substring(6), checkbox);
         }
 
         UISlider[] sliderCollection = controlsParent.GetComponentsInChildren<UISlider>();
-        Dictionary<string, UISlider> mNGSliders = new Dictionary<string, UISlider>();
-        foreach (UISlider mNGUISlider in sliderCollection)
+        Dictionary<string, UISlider> sliders = new Dictionary<string, UISlider>();
+        foreach (UISlider slider in sliderCollection)
         {
-            mNGSliders.Add(mNGUISlider.gameObject.name.Substring(7), mNGUISlider);
+            sliders.Add(slider.gameObject.name.Substring(7), slider);
         }
 
         Type appSettingsType = typeof(STGS_DEFAULT);
@@ -320,42 +320,42 @@ public class NGUI : MonoBehaviour
 
         foreach (FieldInfo appSettingField in appSettingFields)
         {
-            if (mNGCheckboxes.ContainsKey(appSettingField.Name))
+            if (checkboxes.ContainsKey(appSettingField.Name))
             {
-                mNGCheckboxes[appSettingField.Name].isChecked = appSettingField.GetValue(null).ToString() == "True" ? true : false;
+                checkboxes[appSettingField.Name].isChecked = appSettingField.GetValue(null).ToString() == "True" ? true : false;
             }
-            else if (mNGSliders.ContainsKey(appSettingField.Name))
+            else if (sliders.ContainsKey(appSettingField.Name))
             {
-                mNGSliders[appSettingField.Name].sliderValue = (float.Parse(appSettingField.GetValue(null).ToString()));
-                mNGSliders[appSettingField.Name].eventReceiver.SendMessage(mNGSliders[appSettingField.Name].functionName, (float.Parse(appSettingField.GetValue(null).ToString())), SendMessageOptions.DontRequireReceiver);
+                sliders[appSettingField.Name].sliderValue = (float.Parse(appSettingField.GetValue(null).ToString()));
+                sliders[appSettingField.Name].eventReceiver.SendMessage(sliders[appSettingField.Name].functionName, (float.Parse(appSettingField.GetValue(null).ToString())), SendMessageOptions.DontRequireReceiver);
             }
         }
     }
 
     public static void ASSIGN_CONTROL_CALLBACK_OBJECTS()
     {
-        GameObject mNGUIMainOBJ = GameObject.Find("/_APP/NGUI - MAIN");
-        if (mNGUIMainOBJ == null) { DU.MSGLOG(" !! COULD NOT FIND : 'NGUI - MAIN' Object", -50f); return; }
-        GameObject mSoundOBJ = GameObject.Find("/_APP/SOUND");
-        if (mSoundOBJ == null) { DU.MSGLOG(" !! COULD NOT FIND : 'SOUND' Object", -5f); }
-        GameObject mLevelOBJ = GameObject.Find("/_LEVEL");
-        if (mLevelOBJ == null) { DU.MSGLOG(" !! COULD NOT FIND : '_LEVEL' Object", -5f); }
+        GameObject nguiMainObject = GameObject.Find("/_APP/NGUI - MAIN");
+        if (nguiMainObject == null) { DU.MSGLOG(" !! COULD NOT FIND : 'NGUI - MAIN' Object", -50f); return; }
+        GameObject soundObject = GameObject.Find("/_APP/SOUND");
+        if (soundObject == null) { DU.MSGLOG(" !! COULD NOT FIND : 'SOUND' Object", -5f); }
+        GameObject levelObject = GameObject.Find("/_LEVEL");
+        if (levelObject == null) { DU.MSGLOG(" !! COULD NOT FIND : '_LEVEL' Object", -5f); }
 
-        UISlider[] sliderCollection = mNGUIMainOBJ.GetComponentsInChildren<UISlider>(true);
-        foreach (UISlider mNGUIslider in sliderCollection)
+        UISlider[] sliderCollection = nguiMainObject.GetComponentsInChildren<UISlider>(true);
+        foreach (UISlider slider in sliderCollection)
         {
             // Volume sliders report to the SOUND object and the movement trail slider to _LEVEL;
             // other sliders keep the receiver set in the scene.
-            switch (mNGUIslider.gameObject.name.Substring(7))
+            switch (slider.gameObject.name.Substring(7))
             {
                 case "VolumeMaster":
                 case "VolumeAmbience":
                 case "VolumeMusic":
                 case "VolumeSFX":
-                    if (mSoundOBJ != null) mNGUIslider.eventReceiver = mSoundOBJ;
+                    if (soundObject != null) slider.eventReceiver = soundObject;
                     break;
                 case "MovementTrail":
-                    if (mLevelOBJ != null) mNGUIslider.eventReceiver = mLevelOBJ;
+                    if (levelObject != null) slider.eventReceiver = levelObject;
                     break;
             }
             
