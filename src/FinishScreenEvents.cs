@@ -48,7 +48,7 @@ public class FinishScreenEvents : MonoBehaviour {
 		// Do not process if the target ID is not defined
 		if ( mTargetID == "" || NGUI.mCurrentFullGUI == null || !NGUI.mCurrentFullGUI.activeInHierarchy ) { return; }
 		
-		// Pass through red to handling switch
+		// Pass the target through to the handling switch
 		switch ( mTargetID ) {
 			// Restores time scale and cursor lock before loading, since the menu may have paused
 			// the game.

@@ -9,7 +9,7 @@ public static class LZN {
 	/// runs.
 	/// </summary>
 	public static string[] mGamePlayHints;//	set from appropriate array of language strings
-	static Dictionary<string, int> ar; //autoReference
+	static Dictionary<string, int> mAutoReference;
 	
 	/// <summary>
 	/// Index 0 is an empty entry, so real hints start at index 1.

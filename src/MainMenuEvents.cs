@@ -47,7 +47,7 @@ public class MainMenuEvents : MonoBehaviour {
 		// Do not process if the target ID is not defined
 		if ( mTargetID == "" || !NGUI.mMainMenu_OBJ.activeInHierarchy ) { return; }
 		
-		// Pass through red to handling switch
+		// Pass the target through to the handling switch
 		switch ( mTargetID ) {
 			
 			case "Resume":
@@ -117,7 +117,7 @@ public class MainMenuEvents : MonoBehaviour {
 			return;
 		}
 		
-		// Pass through red to handling switch
+		// Pass the target through to the handling switch
 		switch ( mTargetID )
 		{
 			case "GameplayHints":

@@ -46,7 +46,7 @@ public class PrototypeFinishEvents : MonoBehaviour {
 		// Do not process if the target ID is not defined
 		if ( mTargetID == "" || !NGUI.mCurrentFullGUI.activeInHierarchy ) { return; }
 		
-		// Pass through red to handling switch
+		// Pass the target through to the handling switch
 		switch ( mTargetID ) {
 			// Restores time scale and cursor lock before loading the level named by the current
 			// level controller.
