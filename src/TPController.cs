@@ -912,7 +912,7 @@ public class TPController : MonoBehaviour
 	/// <summary>
 	/// Grounded means this frame's Move(), or a later correction, reported contact below.
 	/// </summary>
-	private bool IS_GROUNDED(){return (((int)mCharacterCollisionFlags & (int)CollisionFlags.CollidedBelow) != 0);}
+	private bool IS_GROUNDED(){return ((mCharacterCollisionFlags & CollisionFlags.CollidedBelow) != 0);}
 	
 	
 	public int AIR_JUMP_STATE () {
@@ -1220,7 +1220,7 @@ public class TPController : MonoBehaviour
 			return;
 		}
 		
-		Vector3 currentMovingColliderPosition;
+		Vector3 movingColliderDisplacement;
 		Vector3 lastMovingColliderPosition;
 		foreach(Collider movingCollider in mMovingColliders){
 			
@@ -1229,8 +1229,8 @@ public class TPController : MonoBehaviour
 			// range and returns is first re-recorded, not pushed.
 			if(mDetectedMovingColliders.TryGetValue(movingCollider, out lastMovingColliderPosition)){
 				
-				currentMovingColliderPosition = movingCollider.transform.position - lastMovingColliderPosition;
-				if( ( currentMovingColliderPosition.x != 0.0f || currentMovingColliderPosition.y != 0.0f || currentMovingColliderPosition.z != 0.0f ) ){
+				movingColliderDisplacement = movingCollider.transform.position - lastMovingColliderPosition;
+				if( ( movingColliderDisplacement.x != 0.0f || movingColliderDisplacement.y != 0.0f || movingColliderDisplacement.z != 0.0f ) ){
 				
 				
 					// Check colliders that were only in the scene during the last previous rendered frame:
@@ -1532,35 +1532,35 @@ public class TPController : MonoBehaviour
 			
 			if(_CC1DBG)Debug.DrawRay(mPreviousPosition+Vector3.up*mController.height*0.5f, moveDirection*moveDisplacement, Color.white);
 			RaycastHit moveCastSegment;
-			bool paramsA = ! Physics.SphereCast(mPreviousPosition+Vector3.up*mController.height*0.5f, mController.radius, moveDirection,
+			bool centralCastClear = ! Physics.SphereCast(mPreviousPosition+Vector3.up*mController.height*0.5f, mController.radius, moveDirection,
 												out moveCastSegment,
 										   moveDisplacement+mController.radius,
 										   relocationStaticObjectMask);
 			
-			if(_CC1DBG && !paramsA)DU.MSG(" ooooo Central SphereCast BLOCKED...");
+			if(_CC1DBG && !centralCastClear)DU.MSG(" ooooo Central SphereCast BLOCKED...");
 										   
-			if( !paramsA ){
+			if( !centralCastClear ){
 			// Stop 0.1f world units before the closest resulting hit point.
 				relocationPosition = mPreviousPosition+moveDirection*(moveCastSegment.distance-0.1f);
 			}
 			
 			
 			RaycastHit relocationCastSegment;
-			bool paramsB = ! Physics.Raycast(relocationPosition+Vector3.up*mController.height*0.5f, -Vector3.up, out relocationCastSegment,
+			bool lowerCastClear = ! Physics.Raycast(relocationPosition+Vector3.up*mController.height*0.5f, -Vector3.up, out relocationCastSegment,
 										   mController.height*0.5f,
 										   relocationStaticObjectMask);
 			
-			if(_CC1DBG && !paramsB)DU.MSG(" ||||| Lower Raycast BLOCKED...");
+			if(_CC1DBG && !lowerCastClear)DU.MSG(" ||||| Lower Raycast BLOCKED...");
 		
-			if( !paramsB ){
+			if( !lowerCastClear ){
 				// A floor found under the relocated point lifts the controller 0.08 above it. Here
 				// a floor hit counts as success.
 				relocationPosition.y = relocationCastSegment.point.y+0.08f;
-				paramsB = true;
+				lowerCastClear = true;
 			}
 			
 			
-			if(paramsA && paramsB){
+			if(centralCastClear && lowerCastClear){
 				
 				mTransform.position = relocationPosition;
 				if(_CC1DBG)DU.MSG(" >-> Relocation CLEAR.");
