@@ -65,12 +65,12 @@ public class TPMouseLookCamera : MonoBehaviour {
 		}
         // This mask starts with the player's own layer and the two ignore layers, then is
         // inverted, so the wall check hits everything except those.
-        camera_character_clearance_mask = (int)(1 << player.gameObject.layer);
+        camera_character_clearance_mask = (1 << player.gameObject.layer);
         camera_character_clearance_mask = camera_character_clearance_mask | (1 << (LayerMask.NameToLayer("Ignore Raycast") & 31));
         camera_character_clearance_mask = camera_character_clearance_mask | (1 << (LayerMask.NameToLayer("Ignore TPCam") & 31));
         camera_character_clearance_mask = ~camera_character_clearance_mask;
         
-        camera_aim_raycast_mask = (int)(1 << LayerMask.NameToLayer("Ignore Raycast"));
+        camera_aim_raycast_mask = (1 << LayerMask.NameToLayer("Ignore Raycast"));
         camera_aim_raycast_mask = ~camera_aim_raycast_mask;
         
         // Collider height is read once here, so the player must have a collider when Start runs.
@@ -89,13 +89,13 @@ public class TPMouseLookCamera : MonoBehaviour {
         camera.layerCullSpherical = true;
 		
         // Per-layer cull distances; indices left at 0 fall back to the camera's far clip plane.
-        mLodLayerCullDistances[16] = 250.0f;
+        mLodLayerCullDistances[CNST.CAMERA_CULL_LAYER_1_INDEX] = 250.0f;
 
-        mLodLayerCullDistances[9] = 400.0f;
+        mLodLayerCullDistances[CNST.CAMERA_CULL_LAYER_2_INDEX] = 400.0f;
 
-        mLodLayerCullDistances[13] = 1700.0f;
-        mLodLayerCullDistances[15] = 3400.0f;
-        mLodLayerCullDistances[20] = 8000.0f;
+        mLodLayerCullDistances[CNST.CAMERA_CULL_LAYER_3_INDEX] = 1700.0f;
+        mLodLayerCullDistances[CNST.CAMERA_CULL_LAYER_4_INDEX] = 3400.0f;
+        mLodLayerCullDistances[CNST.CAMERA_CULL_LAYER_5_INDEX] = 8000.0f;
 
         camera.layerCullDistances = mLodLayerCullDistances;
 		
@@ -286,7 +286,7 @@ public class TPMouseLookCamera : MonoBehaviour {
 	// initalise this object already in the game
 	// this is done seperately because an object that is deactivated never initiates the Start() function
 	public void INITIALISE() {
-        camera_character_clearance_mask = (int)(1 << player.gameObject.layer);
+        camera_character_clearance_mask = (1 << player.gameObject.layer);
         camera_character_clearance_mask = camera_character_clearance_mask | (1 << (LayerMask.NameToLayer("Ignore Raycast") & 31));
         camera_character_clearance_mask = camera_character_clearance_mask | (1 << (LayerMask.NameToLayer("Ignore TPCam") & 31));
         camera_character_clearance_mask = ~camera_character_clearance_mask;

@@ -138,13 +138,13 @@ public class ThirdPersonMouseLookCamera : MonoBehaviour {
 		// Calculate the distance of the aiming target straight ahead
 		float distance_to_aim = (aimTarget.position - transform.position).magnitude;
 		
-		// Pitch is negated so mouse up raises the view; aimRotation carries yaw only, keeping
+		// Pitch is negated so mouse up raises the view; camYRotation carries yaw only, keeping
 		// pivot and close offsets level.
-		Quaternion camYRotation = Quaternion.Euler(-angleV, angleH, 0);
-		Quaternion aimRotation = Quaternion.Euler(0, angleH, 0);
+		Quaternion aimRotation = Quaternion.Euler(-angleV, angleH, 0);
+		Quaternion camYRotation = Quaternion.Euler(0, angleH, 0);
 		if( mMouseLookEnabled )
 		{
-			transform.rotation = camYRotation;
+			transform.rotation = aimRotation;
 		}
 		
 		//ZOOM
@@ -166,9 +166,9 @@ public class ThirdPersonMouseLookCamera : MonoBehaviour {
 		mSmoothFarBasePoint.z = player.position.z;
 		
 		// Camera Position
-		Vector3 farCamPoint = mSmoothFarBasePoint + camYRotation*camOffset + aimRotation*pivotOffset;
+		Vector3 farCamPoint = mSmoothFarBasePoint + aimRotation*camOffset + camYRotation*pivotOffset;
 		
-		Vector3 nearCamPoint = player.position + aimRotation*closeOffset;
+		Vector3 nearCamPoint = player.position + camYRotation*closeOffset;
 		
 		// Transition smoothing helps with smooth changes modulations between far/near transitions
 		if(mSmoothCameraTransitionTime > 0f)
