@@ -62,7 +62,7 @@ public class TPPlayerAnimation : MonoBehaviour
         // determine which animations to play
         
         // currently sliding
-        float mLateralCharacterSpeed = mTPControllerScript.LATERAL_SPEED();
+        float lateralCharacterSpeed = mTPControllerScript.LATERAL_SPEED();
 
         if (mTPControllerScript.mMaxSlidingSpeed > 0f)
         {
@@ -81,11 +81,11 @@ public class TPPlayerAnimation : MonoBehaviour
             }
         }
         // currently moving
-        else if (mLateralCharacterSpeed > mTPControllerScript.mWalkSpeed)
+        else if (lateralCharacterSpeed > mTPControllerScript.mWalkSpeed)
         {
             animation.CrossFade("run");
         }
-        else if (mLateralCharacterSpeed > 0.1f)
+        else if (lateralCharacterSpeed > 0.1f)
         {
             animation.CrossFade("walk");
         }

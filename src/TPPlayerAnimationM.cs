@@ -6,12 +6,12 @@ using UnityEngine;
 /// </summary>
 [RequireComponent(typeof (CharacterMotor))]
 public class TPPlayerAnimationM : MonoBehaviour {
-	private CharacterMotor TPControllerM;
+	private CharacterMotor characterMotor;
 	public float runSpeedScale = 2.0f;
 	public float walkSpeedScale = 1.0f;
 	
 	void Awake () {
-		TPControllerM = GetComponent<CharacterMotor> ();
+		characterMotor = GetComponent<CharacterMotor> ();
 	}
 	
 	void Start () {
@@ -41,10 +41,10 @@ public class TPPlayerAnimationM : MonoBehaviour {
 	}
 	
 	void Update () {
-		float horizontalVelocity = new Vector3(TPControllerM.movement.velocity.x, 0f, TPControllerM.movement.velocity.z).magnitude;
+		float horizontalVelocity = new Vector3(characterMotor.movement.velocity.x, 0f, characterMotor.movement.velocity.z).magnitude;
 		
 		// Update the locomotion animations
-		if(horizontalVelocity > TPControllerM.movement.mWalkSpeed) {
+		if(horizontalVelocity > characterMotor.movement.mWalkSpeed) {
 			// The fade weight of the landing clip is cleared here, so any landing pose ends once
 			// the character moves.
 			animation.CrossFade("run");
@@ -66,8 +66,8 @@ public class TPPlayerAnimationM : MonoBehaviour {
 		animation["walk"].normalizedSpeed = walkSpeedScale;
 		
 		// Jump/land animations	
-		if (TPControllerM.IsJumping()) {
-			if (TPControllerM.movement.velocity.y < 0.0f) {
+		if (characterMotor.IsJumping()) {
+			if (characterMotor.movement.velocity.y < 0.0f) {
 				animation.CrossFade("jump_fall_1", 0.2f);
 			} 
 			else {
@@ -75,7 +75,7 @@ public class TPPlayerAnimationM : MonoBehaviour {
 			}
 		}
 		else {
-			if (!TPControllerM.IsGrounded()) {
+			if (!characterMotor.IsGrounded()) {
 				animation.CrossFade("jump_fall_1", 0.2f);
 			}
 			else {
