@@ -155,7 +155,7 @@ public static class NavMeshBuilder
 					if (otherSurfaceHit.collider.bounds.Contains(hitPoint))
 					{
 						// Create check ray
-						RaycastHit checkHit_TADAA, checkHit_BUMbUM;
+						RaycastHit upwardHit, downwardHit;
 						Ray checkRay = new Ray (hitPoint, Vector3.up);
 						// The other surface lies below this hit, so it cannot cover it.
 						if (hitPoint.y > otherSurfaceHit.point.y)
@@ -164,14 +164,14 @@ public static class NavMeshBuilder
 						}
 						// No hit upward inside the other collider's bounds means the point is
 						// taken as enclosed by it.
-						if (!otherSurfaceHit.collider.Raycast (checkRay, out checkHit_TADAA, 500000.0f))
+						if (!otherSurfaceHit.collider.Raycast (checkRay, out upwardHit, 500000.0f))
 						{
 							validNormal = false;
 							break;
 						}else if (checkRay.direction == Vector3.up)	{
 							// An upward hit at the same height as the other surface's top counts
 							// as this point being under that surface.
-							if (Mathf.Abs(checkHit_TADAA.point.y - otherSurfaceHit.point.y) < 0.0005)
+							if (Mathf.Abs(upwardHit.point.y - otherSurfaceHit.point.y) < 0.0005)
 							{
 								validNormal = false;
 								break;
@@ -180,7 +180,7 @@ public static class NavMeshBuilder
 						
 						// The second ray casts back down from the upward hit; hitting the collider
 						// again rejects the point.
-						if (otherSurfaceHit.collider.Raycast (new Ray(checkHit_TADAA.point, -Vector3.up), out checkHit_BUMbUM, checkHit_TADAA.distance))
+						if (otherSurfaceHit.collider.Raycast (new Ray(upwardHit.point, -Vector3.up), out downwardHit, upwardHit.distance))
 						{
 							validNormal = false;
 							break;

@@ -736,7 +736,7 @@ public class PathFinderV01
     float lDX = 0;
     float lDZ = 0;
 
-    bool isLasFound = false;
+    bool stopFlag = false;
     
     leadingSectorListIndex = sectorListIndex + 1;
     while( leadingSectorListIndex < sectorList.Count - 1 ) 
@@ -762,7 +762,7 @@ public class PathFinderV01
         // if we have a normal change ( indication of a corner portal) , stop.
         if( nType != nTypePrev )
             { 
-            isLasFound = true;
+            stopFlag = true;
             break;
             }
         // else - we're still traveling in a straight line, 
@@ -776,7 +776,7 @@ public class PathFinderV01
             if( pMax.z - ePMax.z  > ( pMax.z - pMin.z ) / 3  ||  
                 ePMin.z - pMin.z  > ( pMax.z - pMin.z ) / 3  ) 
                 {
-                isLasFound = true;
+                stopFlag = true;
                 break; 
                 } 
             }
@@ -786,7 +786,7 @@ public class PathFinderV01
             if( pMax.x - ePMax.x  > ( pMax.x - pMin.x ) / 3  ||  
                 ePMin.x - pMin.x  > ( pMax.x - pMin.x ) / 3  ) 
                 {
-                isLasFound = true;
+                stopFlag = true;
                 break; 
                 } 
             }
@@ -794,7 +794,7 @@ public class PathFinderV01
         leadingSectorListIndex = leadingSectorListIndex + 1;
         }
 
-    if( isLasFound ) 
+    if( stopFlag ) 
         {
         leadingPathPoint = mCurrentPathObject.mStart;
         // Only the axis with a non-zero inset is pulled in from the ends; the other axis is
@@ -947,7 +947,7 @@ public class PathFinderV01
     float lDX = 0;
     float lDZ = 0;
 
-    bool isLasFound = false;
+    bool stopFlag = false;
     
     leadingSectorListIndex = sectorListIndex + direction;
     while( ( direction > 0 && leadingSectorListIndex < sectorList.Count-1 ) || ( direction < 0 && leadingSectorListIndex > 0 )  ) 
@@ -974,7 +974,7 @@ public class PathFinderV01
             { 
             leadingPathPoint = ( ePMin + ePMax ) / 2;
 
-            isLasFound = true;
+            stopFlag = true;
             break;
             }
         else
@@ -986,13 +986,13 @@ public class PathFinderV01
                 // value, which the code below moves onto the portal into the leading sector.
                 if( mCurrentPathObject.mPathPointList[mCurrentPathObject.mPathPointList.Count-1].z > ePMax.z + ( pMax.z - pMin.z ) / 3 )
                     {
-                    isLasFound = true;
+                    stopFlag = true;
                     leadingPathPoint = ePMax;
                     break; 
                     } 
                 if( mCurrentPathObject.mPathPointList[mCurrentPathObject.mPathPointList.Count-1].z < ePMin.z - ( pMax.z - pMin.z ) / 3 )
                     {
-                    isLasFound = true;
+                    stopFlag = true;
                     leadingPathPoint = ePMin;
                     break; 
                     }
@@ -1001,13 +1001,13 @@ public class PathFinderV01
                 {
                 if( mCurrentPathObject.mPathPointList[mCurrentPathObject.mPathPointList.Count-1].x > ePMax.x + ( pMax.x - pMin.x ) / 3 )
                     {
-                    isLasFound = true;
+                    stopFlag = true;
                     leadingPathPoint = ePMax;
                     break; 
                     } 
                 if( mCurrentPathObject.mPathPointList[mCurrentPathObject.mPathPointList.Count-1].x < ePMin.x - ( pMax.x - pMin.x ) / 3 )
                     {
-                    isLasFound = true;
+                    stopFlag = true;
                     leadingPathPoint = ePMin;
                     break; 
                     }
@@ -1017,7 +1017,7 @@ public class PathFinderV01
         leadingSectorListIndex = leadingSectorListIndex + direction;
         }
     
-    if( !isLasFound ) return leadingPathPoint;
+    if( !stopFlag ) return leadingPathPoint;
     
     // Use the portal leading in to the leading sector.
     PUTIL.PORTAL_CHARACTERISTICS( sectorList[ leadingSectorListIndex + direction*-1 ], sectorList[ leadingSectorListIndex ], ref ePMin, ref ePMax );
@@ -1188,7 +1188,7 @@ public class PathFinderV01
     float lDX = 0;
     float lDZ = 0;
 
-    bool isLasFound = false;
+    bool stopFlag = false;
     
     leadingSectorListIndex = sectorListIndex + direction;
     while( ( direction > 0 && leadingSectorListIndex < sectorList.Count-1 ) || ( direction < 0 && leadingSectorListIndex > 0 )  ) 
@@ -1215,7 +1215,7 @@ public class PathFinderV01
             { 
             leadingPathPoint = ( ePMin + ePMax ) / 2;
 
-            isLasFound = true;
+            stopFlag = true;
             break;
             }
         else
@@ -1224,13 +1224,13 @@ public class PathFinderV01
                 {
 				if( pathPointList[pathPointList.Count-1].z > ePMax.z + ( pMax.z - pMin.z ) / 3 )
                     {
-                    isLasFound = true;
+                    stopFlag = true;
                     leadingPathPoint = ePMax;
                     break; 
                     } 
 				if( pathPointList[pathPointList.Count-1].z < ePMin.z - ( pMax.z - pMin.z ) / 3 )
                     {
-                    isLasFound = true;
+                    stopFlag = true;
                     leadingPathPoint = ePMin;
                     break; 
                     }
@@ -1239,13 +1239,13 @@ public class PathFinderV01
                 {
 				if( pathPointList[pathPointList.Count-1].x > ePMax.x + ( pMax.x - pMin.x ) / 3 )
                     {
-                    isLasFound = true;
+                    stopFlag = true;
                     leadingPathPoint = ePMax;
                     break; 
                     } 
 				if( pathPointList[pathPointList.Count-1].x < ePMin.x - ( pMax.x - pMin.x ) / 3 )
                     {
-                    isLasFound = true;
+                    stopFlag = true;
                     leadingPathPoint = ePMin;
                     break; 
                     }
@@ -1255,7 +1255,7 @@ public class PathFinderV01
         leadingSectorListIndex = leadingSectorListIndex + direction;
         }
     
-    if( !isLasFound ) return leadingPathPoint;
+    if( !stopFlag ) return leadingPathPoint;
     
     // Use the portal leading in to the leading sector.
     PUTIL.PORTAL_CHARACTERISTICS( sectorList[ leadingSectorListIndex + direction*-1 ], sectorList[ leadingSectorListIndex ], ref ePMin, ref ePMax );
@@ -1418,7 +1418,7 @@ public class PathFinderV01
     float lDX = 0;
     float lDZ = 0;
 
-    bool isLasFound = false;
+    bool stopFlag = false;
     
         // Skip the first node in our overall sector path as we've just checked that one above explicitly.
         leadingOLNode = currentOLNode.mParentOLNode;
@@ -1453,7 +1453,7 @@ public class PathFinderV01
                 { 
                 leadingPathPoint = ( ePMin + ePMax ) / 2;
 
-                isLasFound = true;
+                stopFlag = true;
                 break;
                 }
                 
@@ -1466,13 +1466,13 @@ public class PathFinderV01
                 {
                 if( mCurrentPathObject.mPathPointList[mCurrentPathObject.mPathPointList.Count-1].z > ePMax.z + ( pMax.z - pMin.z ) / 3 )
                     {
-                    isLasFound = true;
+                    stopFlag = true;
                     leadingPathPoint = ePMax;
                     break; 
                     } 
                 if( mCurrentPathObject.mPathPointList[mCurrentPathObject.mPathPointList.Count-1].z < ePMin.z - ( pMax.z - pMin.z ) / 3 )
                     {
-                    isLasFound = true;
+                    stopFlag = true;
                     leadingPathPoint = ePMin;
                     break; 
                     }
@@ -1481,13 +1481,13 @@ public class PathFinderV01
                 {
                 if( mCurrentPathObject.mPathPointList[mCurrentPathObject.mPathPointList.Count-1].x > ePMax.x + ( pMax.x - pMin.x ) / 3 )
                     {
-                    isLasFound = true;
+                    stopFlag = true;
                     leadingPathPoint = ePMax;
                     break; 
                     } 
                 if( mCurrentPathObject.mPathPointList[mCurrentPathObject.mPathPointList.Count-1].x < ePMin.x - ( pMax.x - pMin.x ) / 3 )
                     {
-                    isLasFound = true;
+                    stopFlag = true;
                     leadingPathPoint = ePMin;
                     break; 
                     }
@@ -1499,7 +1499,7 @@ public class PathFinderV01
             leadingOLNode = leadingOLNode.mParentOLNode;
             }
 
-        if( !isLasFound ) 
+        if( !stopFlag ) 
             {
             return mCurrentPathObject.mStart;
             }

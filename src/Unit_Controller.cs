@@ -1566,8 +1566,8 @@ public class Unit_Controller : MonoBehaviour
         emptyPrefab = Resources.Load("empty_prefab", typeof(GameObject)) as GameObject;
         // Outline objects are always created, because ENTERED_SECTOR and jump drawing may use them
         // once the draw flags are on.
-        mCurrentSectorOutlienGO = (GameObject)Instantiate(emptyPrefab, Vector3.zero, Quaternion.identity);
-        mJumpSectorOutlienGO = (GameObject)Instantiate(emptyPrefab, Vector3.zero, Quaternion.identity);
+        mCurrentSectorOutlineGO = (GameObject)Instantiate(emptyPrefab, Vector3.zero, Quaternion.identity);
+        mJumpSectorOutlineGO = (GameObject)Instantiate(emptyPrefab, Vector3.zero, Quaternion.identity);
 
 
         // DISPLAY PATH
@@ -1627,18 +1627,18 @@ public class Unit_Controller : MonoBehaviour
 
 
     // --------- sector drawing
-    GameObject mCurrentSectorOutlienGO;
-    GameObject mJumpSectorOutlienGO;
+    GameObject mCurrentSectorOutlineGO;
+    GameObject mJumpSectorOutlineGO;
 
     bool DBG_DRAWCURSECTOR = false;
     bool DBG_DRAWJUMPSECTOR = false;
     private void __DRAWCURRENTSECTOR()
     {
-        BLAZEDU.DRAW_SECTOR(mCurrentSector, mCurrentSectorOutlienGO, Color.green);
+        BLAZEDU.DRAW_SECTOR(mCurrentSector, mCurrentSectorOutlineGO, Color.green);
     }
     private void __DRAWJUMPSECTOR(PathSectorV01 jumpSector)
     {
-        BLAZEDU.DRAW_SECTOR(jumpSector, mJumpSectorOutlienGO, Color.red);
+        BLAZEDU.DRAW_SECTOR(jumpSector, mJumpSectorOutlineGO, Color.red);
     }
 
     bool DBG_DEV1 = true;
