@@ -965,7 +965,7 @@ public static class PUTIL
 			Vector3 checkedPortalPoint = endPoint;
 			
 			if ( areEqualsX ) {
-				ZBreakFiller = sector1CharPosMax.x - sector1CharPosMin.x > 4f ? 4f : ( sector1CharPosMax.x - sector1CharPosMin.x )/2f;
+				ZBreakFiller = sector1CharPosMax.x - sector1CharPosMin.x > BLAZECNST.BASE_PORTAL_EDGE_OFFSET ? BLAZECNST.BASE_PORTAL_EDGE_OFFSET : ( sector1CharPosMax.x - sector1CharPosMin.x )/2f;
 				checkedPortalPoint.z = sector1CharPosMin.z;	
 				if ( ! beginEqualsX && ! beginEqualsZ ) {
 					// Y = mx + b 
@@ -976,7 +976,7 @@ public static class PUTIL
 				checkedPortalPoint.x = Mathf.Clamp( checkedPortalPoint.x ,sector1CharPosMin.x + ZBreakFiller , sector1CharPosMax.x - ZBreakFiller );
 			}
 			else {
-				XBreakFiller = sector1CharPosMax.z - sector1CharPosMin.z > 4f ? 4f : ( sector1CharPosMax.z - sector1CharPosMin.z )/2f;
+				XBreakFiller = sector1CharPosMax.z - sector1CharPosMin.z > BLAZECNST.BASE_PORTAL_EDGE_OFFSET ? BLAZECNST.BASE_PORTAL_EDGE_OFFSET : ( sector1CharPosMax.z - sector1CharPosMin.z )/2f;
 				checkedPortalPoint.x = sector1CharPosMin.x;
 				if ( ! beginEqualsX ) {
 					// Y = mx + b 					
@@ -1030,7 +1030,7 @@ public static class PUTIL
                  
 		if ( areEqualsX ) {
 			portalPoint.z = sector1CharPosMin.z;
-			ZBreakFiller = sector1CharPosMax.x - sector1CharPosMin.x > 4f ? 4f : ( sector1CharPosMax.x - sector1CharPosMin.x )/2f;
+			ZBreakFiller = sector1CharPosMax.x - sector1CharPosMin.x > BLAZECNST.BASE_PORTAL_EDGE_OFFSET ? BLAZECNST.BASE_PORTAL_EDGE_OFFSET : ( sector1CharPosMax.x - sector1CharPosMin.x )/2f;
 			if ( beginEqualsZ ) {
 				intersects = false;
 			}
@@ -1060,7 +1060,7 @@ public static class PUTIL
 		}
 		else {
 			portalPoint.x = sector1CharPosMin.x;
-			XBreakFiller = sector1CharPosMax.z - sector1CharPosMin.z > 4f ? 4f : ( sector1CharPosMax.z - sector1CharPosMin.z )/2f;
+			XBreakFiller = sector1CharPosMax.z - sector1CharPosMin.z > BLAZECNST.BASE_PORTAL_EDGE_OFFSET ? BLAZECNST.BASE_PORTAL_EDGE_OFFSET : ( sector1CharPosMax.z - sector1CharPosMin.z )/2f;
 			if ( beginEqualsX ) {
 				intersects = false;
 			}		
@@ -1124,7 +1124,7 @@ public static class PUTIL
                  
 		if ( areEqualsX ) {
 			checkedPortalPoint.z = sector1CharPosMin.z;
-			ZBreakFiller = sector1CharPosMax.x - sector1CharPosMin.x > 4f ? 4f : ( sector1CharPosMax.x - sector1CharPosMin.x )/2f;
+			ZBreakFiller = sector1CharPosMax.x - sector1CharPosMin.x > BLAZECNST.BASE_PORTAL_EDGE_OFFSET ? BLAZECNST.BASE_PORTAL_EDGE_OFFSET : ( sector1CharPosMax.x - sector1CharPosMin.x )/2f;
 			if ( beginEqualsZ ) {
 				intersects = false;
 			}
@@ -1151,7 +1151,7 @@ public static class PUTIL
 		}
 		else {
 			checkedPortalPoint.x = sector1CharPosMin.x;
-			XBreakFiller = sector1CharPosMax.z - sector1CharPosMin.z > 4f ? 4f : ( sector1CharPosMax.z - sector1CharPosMin.z )/2f;
+			XBreakFiller = sector1CharPosMax.z - sector1CharPosMin.z > BLAZECNST.BASE_PORTAL_EDGE_OFFSET ? BLAZECNST.BASE_PORTAL_EDGE_OFFSET : ( sector1CharPosMax.z - sector1CharPosMin.z )/2f;
 			if ( beginEqualsX ) {
 				intersects = false;
 			}		
@@ -1372,7 +1372,7 @@ public static class PUTIL
 		// changes only when on same plane even if we travel to sector behind us  	
 		if ( areEqualsX ) {
 			portalPoint.z = sector1CharPosMin.z;
-			ZBreakFiller = sector1CharPosMax.x - sector1CharPosMin.x > 4f ? 4f : ( sector1CharPosMax.x - sector1CharPosMin.x )/2f;
+			ZBreakFiller = sector1CharPosMax.x - sector1CharPosMin.x > BLAZECNST.BASE_PORTAL_EDGE_OFFSET ? BLAZECNST.BASE_PORTAL_EDGE_OFFSET : ( sector1CharPosMax.x - sector1CharPosMin.x )/2f;
 			// Unlike the PATHSEGMENT variants, a line parallel to the portal is not rejected up
 			// front. The same-side test still rejects it.
 			if ( ( beginPoint.z <= sector1CharPosMin.z && endPoint.z <= sector1CharPosMin.z )
@@ -1399,7 +1399,7 @@ public static class PUTIL
 		}
 		else {
 			portalPoint.x = sector1CharPosMin.x;
-			XBreakFiller = sector1CharPosMax.z - sector1CharPosMin.z > 4f ? 4f : ( sector1CharPosMax.z - sector1CharPosMin.z )/2f;
+			XBreakFiller = sector1CharPosMax.z - sector1CharPosMin.z > BLAZECNST.BASE_PORTAL_EDGE_OFFSET ? BLAZECNST.BASE_PORTAL_EDGE_OFFSET : ( sector1CharPosMax.z - sector1CharPosMin.z )/2f;
 			if ( ( beginPoint.x <= sector1CharPosMin.x && endPoint.x <= sector1CharPosMin.x )
 				|| ( beginPoint.x >= sector1CharPosMin.x && endPoint.x >= sector1CharPosMin.x ) ) {
 				intersects = false;

@@ -30,8 +30,8 @@ public class PathFinderV01
     /// <summary>
     /// Inset kept from portal ends when placing points, capped at half the portal width.
     /// </summary>
-    public float mBasePortalEdgeOffset = 4;
-    public float mBasePortalSideInset = 2;
+    public float mBasePortalEdgeOffset = BLAZECNST.BASE_PORTAL_EDGE_OFFSET;
+    public float mBasePortalSideInset = BLAZECNST.BASE_PORTAL_SIDE_INSET;
 
     /// <summary>
     /// Margin used in ASTAR when a point is near a portal end, and in the skip tests when checking
