@@ -281,11 +281,11 @@ public class Unit_Controller : MonoBehaviour
                 mJumping = 2;
             }
 
-            Vector3 mMovementVector = mMovementDestination - transform.position;
-            mMovementVector.y = 0;
-            float mTurningSideScalar = Mathf.Sign(Vector3.Dot(mMovementVector, transform.right));
-            float mFacingTurningAngle = Vector3.Angle(mMovementVector, transform.forward) * mTurningSide;
-            float facingDestinationDot = Vector3.Dot(mMovementVector.normalized, transform.forward);
+            Vector3 movementVector = mMovementDestination - transform.position;
+            movementVector.y = 0;
+            float turningSideScalar = Mathf.Sign(Vector3.Dot(movementVector, transform.right));
+            float facingTurningAngle = Vector3.Angle(movementVector, transform.forward) * mTurningSide;
+            float facingDestinationDot = Vector3.Dot(movementVector.normalized, transform.forward);
 
             if (mJumping == 2 && facingDestinationDot < 0.9f)
             {

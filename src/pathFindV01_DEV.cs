@@ -78,8 +78,8 @@ public class pathFindV01_DEV : MonoBehaviour {
 
 			// Picks one preset for region size, tile counts and origin; only the default case
 			// turns off writing to disk.
-			int mTestCase = 99;		
-			switch (mTestCase) {
+			int testCase = 99;		
+			switch (testCase) {
 				
 				case 1:
 					uniformRegionSideLength = 20;
@@ -248,8 +248,8 @@ public class pathFindV01_DEV : MonoBehaviour {
 			
 		} else if ( buildTest == 2 ) {
 			
-			int mTestCase = 1;			
-			switch ( mTestCase ) {
+			int testCase = 1;			
+			switch ( testCase ) {
 				
 				case 1:
 					mSelectedRegion = new pathRegionV01 ( new Vector3 ( -1875f, -400f, 1629f ), new Vector3 ( -1400f, -100f, 2082f ), 2f ); // jump down
