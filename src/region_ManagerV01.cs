@@ -371,23 +371,23 @@ public static class region_ManagerV01
 		if( Mathf.Abs(baseSector.mMin.x - adjacentSector.mMin.x) < float.Epsilon || Mathf.Abs(baseSector.mMax.x - adjacentSector.mMax.x) < float.Epsilon )
 		{
 			RaycastHit rayHit;
-			float gg;
+			float rayStartCoordinate;
 			float direction = 1.0f;
 			if( baseSector.mMin.z < adjacentSector.mMin.z )
 			{
 				if( faceId == 0 )
 				{
-					gg = baseSector.mMin.z;
+					rayStartCoordinate = baseSector.mMin.z;
 					direction = 1.0f;
 				}
 				else
 				{
-					gg = adjacentSector.mMax.z;
+					rayStartCoordinate = adjacentSector.mMax.z;
 					direction = -1.0f;
 				}
 				if( !Physics.Raycast( new Vector3( edgeMin.x,
 					baseSectorPlane,
-					gg), Vector3.forward * direction, out rayHit) )
+					rayStartCoordinate), Vector3.forward * direction, out rayHit) )
 				{
 					Debug.Log(" !!! NEW_VERTICAL_INTERREGION_PORTAL( ) :: Raycast failed - Could not get baseSector Height");
 					return;
@@ -401,17 +401,17 @@ public static class region_ManagerV01
 			{
 				if( faceId == 0 )
 				{
-					gg = baseSector.mMax.z;
+					rayStartCoordinate = baseSector.mMax.z;
 					direction = -1.0f;
 				}
 				else
 				{
-					gg = adjacentSector.mMin.z;
+					rayStartCoordinate = adjacentSector.mMin.z;
 					direction = 1.0f;
 				}
 				if( !Physics.Raycast( new Vector3( edgeMin.x,
 					baseSectorPlane,
-					gg), Vector3.forward * direction, out rayHit) )
+					rayStartCoordinate), Vector3.forward * direction, out rayHit) )
 				{
 					Debug.Log(" !!! NEW_VERTICAL_INTERREGION_PORTAL( ) :: Raycast failed - Could not get baseSector Height");
 					return;
@@ -423,21 +423,21 @@ public static class region_ManagerV01
 		else if( Mathf.Abs(baseSector.mMin.z - adjacentSector.mMin.z) < float.Epsilon || Mathf.Abs(baseSector.mMax.z - adjacentSector.mMax.z) < float.Epsilon )
 		{
 			RaycastHit rayHit;
-			float gg;
+			float rayStartCoordinate;
 			float direction = 1.0f;
 			if( baseSector.mMin.x < adjacentSector.mMin.x )
 			{
 				if( faceId == 0 )
 				{
-					gg = baseSector.mMin.x;
+					rayStartCoordinate = baseSector.mMin.x;
 					direction = 1.0f;
 				}
 				else
 				{
-					gg = adjacentSector.mMax.x;
+					rayStartCoordinate = adjacentSector.mMax.x;
 					direction = -1.0f;
 				}
-				if( !Physics.Raycast( new Vector3( gg,
+				if( !Physics.Raycast( new Vector3( rayStartCoordinate,
 					baseSectorPlane,
 					edgeMin.z), Vector3.right * direction, out rayHit) )
 				{
@@ -451,15 +451,15 @@ public static class region_ManagerV01
 			{
 				if( faceId == 0 )
 				{
-					gg = baseSector.mMax.x;
+					rayStartCoordinate = baseSector.mMax.x;
 					direction = -1.0f;
 				}
 				else
 				{
-					gg = adjacentSector.mMin.x;
+					rayStartCoordinate = adjacentSector.mMin.x;
 					direction = 1.0f;
 				}
-				if( !Physics.Raycast( new Vector3( gg,
+				if( !Physics.Raycast( new Vector3( rayStartCoordinate,
 					baseSectorPlane,
 					edgeMin.z), Vector3.right * direction, out rayHit) )
 				{
