@@ -281,6 +281,8 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random sRandom = new System.Random(12345);
+		// A fresh run starts the same sequence again.
+		internal static void Reset() { sRandom = new System.Random(12345); }
 		public static float value { get { return (float)sRandom.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (float)sRandom.NextDouble() * (max - min); }
 		public static int Range(int min, int max) { return max <= min ? min : sRandom.Next(min, max); }

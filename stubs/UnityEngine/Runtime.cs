@@ -43,7 +43,7 @@ namespace UnityEngine
 			foreach (GameObject go in sObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			sObjects.Clear(); sCoroutines.Clear(); sDestroys.Clear();
 			sPendingLevel = null; QuitRequested = false;
-			Time.Reset(); Input.Release(); Physics.Reset();
+			Time.Reset(); Input.Release(); Physics.Reset(); Random.Reset();
 		}
 
 		public static IEnumerable<GameObject> Objects { get { return sObjects.ToArray(); } }
