@@ -280,9 +280,10 @@ namespace UnityEngine
 	// Seeded, so a run repeats.
 	public static class Random
 	{
-		static System.Random sRandom = new System.Random(12345);
+		const int Seed = 12345;
+		static System.Random sRandom = new System.Random(Seed);
 		// A fresh run starts the same sequence again.
-		internal static void Reset() { sRandom = new System.Random(12345); }
+		internal static void Reset() { sRandom = new System.Random(Seed); }
 		public static float value { get { return (float)sRandom.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (float)sRandom.NextDouble() * (max - min); }
 		public static int Range(int min, int max) { return max <= min ? min : sRandom.Next(min, max); }
